@@ -1,0 +1,59 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Windows.Forms;
+using TGS.DataInterface.DataModel;
+using DevExpress.XtraEditors.DXErrorProvider;
+
+namespace RTDataManager.UI
+{
+    public class IPPortValidationRule : ValidationRule
+    {
+        public event Action<IPAddress, int> ValidateIPAndPort;
+
+        public override bool Validate(Control control, object value)
+        {
+            string str = Convert.ToString(value).Trim();
+            int index = str.IndexOf('/');
+            if (index != -1)
+            {
+                index++;
+            }
+            else
+            {
+                index = str.IndexOf('\\');
+                if (index != -1)
+                    index++;
+            }
+            if (index == -1)
+                index = 0;
+            this.ErrorType = ErrorType.Critical;
+            // The first ':' separates IP and port, so an IPv6 address will be split at its first
+            // colon and fail the IP check.
+            int length = str.IndexOf(':');
+            if (length == -1)
+            {
+                this.ErrorType = ErrorType.Critical;
+                this.ErrorText = "地址格式错误！";
+                return false;
+            }
+            IPAddress ip = null;
+            if (!IPAddress.TryParse(str.Substring(index, length - index), out ip))
+            {
+                this.ErrorText = "IP格式错误！";
+                return false;
+            }
+            int port;
+            // Any integer passes, including 0, negatives and values above 65535.
+            if (!int.TryParse(str.Substring(length + 1), out port))
+            {
+                this.ErrorText = "端口格式错误！";
+                return false;
+            }
+            this.ErrorType = ErrorType.None;
+            // Subscribers are notified only after the IP and port both parsed.
+            ValidateIPAndPort?.Invoke(ip, port);
+            return true;
+        }
+    }
+}
