@@ -1,5 +1,4 @@
 using RTDataContract.Contract;
-using TGS.Config.XmlSerialize;
 
 namespace RTDataManager
 {

@@ -12,13 +12,12 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
-using BELNEZA.DataInterface.DataModel;
-using BELNEZA.ModuleInterface.EventCenter;
-using BELNEZA.ModuleInterface.PropertyManager.Property;
-using BELNEZA.ModuleInterface.UI.FrameEnvironment;
-using BELNEZA.Template;
-using BELNEZA.Utility;
-using BELNEZAProjectManage;
+using TGS.DataInterface.DataModel;
+using TGS.ModuleInterface.EventCenter;
+using TGS.ModuleInterface.UI.FrameEnvironment;
+using TGS.Template;
+using TGS.Utility;
+using TGSProjectManage;
 
 namespace RTDataManager
 {
@@ -127,9 +126,9 @@ namespace RTDataManager
         /// </summary>
         /// <param name="wellCode">来自TGS_T_WellBore表中内部编码列UIDWellBore</param>
         /// <returns>List中，对象值UIDWellBore赋值为传入参数，对象值TableName赋值为表名</returns>
-        public List<BELNEZATableIndex> GetWellCodeTables(string wellCode)
+        public List<TGSTableIndex> GetWellCodeTables(string wellCode)
         {
-            List<BELNEZATableIndex> tabs = new List<BELNEZATableIndex>();
+            List<TGSTableIndex> tabs = new List<TGSTableIndex>();
             // Unlike the name lookups, this lists every selected table for the well, including
             // tables that are not received.
             foreach (var con in _connParams.Values.Where(p => p.WellCode == wellCode))
@@ -137,7 +136,7 @@ namespace RTDataManager
                 var infos = con.GetSelectedInfos(con.Version).Infos;
                 for (int i = 0; i < infos.Count; i++)
                 {
-                    BELNEZATableIndex item = new BELNEZATableIndex();
+                    TGSTableIndex item = new TGSTableIndex();
                     item.TableName = item.TableAlias = infos[i].Name;
                     item.WellName = wellCode;
                     tabs.Add(item);
@@ -151,9 +150,9 @@ namespace RTDataManager
         /// </summary>
         /// <param name="tableName">实时表名</param>
         /// <returns></returns>
-        public List<BELNEZATableIndex> GetTablesFromName(string tableName)
+        public List<TGSTableIndex> GetTablesFromName(string tableName)
         {
-            List<BELNEZATableIndex> tabs = new List<BELNEZATableIndex>();
+            List<TGSTableIndex> tabs = new List<TGSTableIndex>();
             foreach (var param in _connParams)
             {
                 var fs = param.Value.GetSelectedInfos(param.Value.Version).Infos;
@@ -161,7 +160,7 @@ namespace RTDataManager
                 {
                     if (item.Name == tableName)
                     {
-                        BELNEZATableIndex table = new BELNEZATableIndex();
+                        TGSTableIndex table = new TGSTableIndex();
                         table.WellName = param.Value.WellCode;
                         table.TableName = table.TableAlias = item.Name;
                         tabs.Add(table);
@@ -202,8 +201,8 @@ namespace RTDataManager
         /// <returns>成功为true，失败为false</returns>
         /// <remarks>键值即主关联字段MD值</remarks>
         public bool GetDynamicData(
-            BELNEZAColumnIndex keyCol,
-            BELNEZAColumnIndex col,
+            TGSColumnIndex keyCol,
+            TGSColumnIndex col,
             List<double> times,
             List<double> vals,
             double startKey = double.MinValue,
@@ -216,9 +215,9 @@ namespace RTDataManager
             {
                 return false;
             }
-            BELNEZAColumnIndex timeCol = new BELNEZAColumnIndex();
+            TGSColumnIndex timeCol = new TGSColumnIndex();
             timeCol.Name = timeCol.NameAlias = pair.Item2.DynamicField;
-            List<BELNEZAColumnIndex> cols = new List<BELNEZAColumnIndex>() { timeCol, col };
+            List<TGSColumnIndex> cols = new List<TGSColumnIndex>() { timeCol, col };
             // The caller's key column is used as the range key. The overload below uses the
             // table's time field instead.
             DataTable dt = RTConnectHelper.Instance.GetDynamicData(pair.Item1, col, keyCol, cols, startKey, endKey);
@@ -234,7 +233,7 @@ namespace RTDataManager
         /// <returns>成功为true，失败为false</returns>
         /// <remarks>键值即主关联字段MD值</remarks>
         public bool GetDynamicData(
-            BELNEZAColumnIndex col,
+            TGSColumnIndex col,
             List<double> times,
             List<double> vals,
             double startKey = double.MinValue,
@@ -245,9 +244,9 @@ namespace RTDataManager
             {
                 return false;
             }
-            BELNEZAColumnIndex timeCol = new BELNEZAColumnIndex();
+            TGSColumnIndex timeCol = new TGSColumnIndex();
             timeCol.Name = timeCol.NameAlias = pair.Item2.DynamicField;
-            List<BELNEZAColumnIndex> cols = new List<BELNEZAColumnIndex>() { timeCol, col };
+            List<TGSColumnIndex> cols = new List<TGSColumnIndex>() { timeCol, col };
             DataTable dt = RTConnectHelper.Instance.GetDynamicData(pair.Item1, col, timeCol, cols, startKey, endKey);
             return ConvertDataTableToList(dt, timeCol, col, times, vals);
         }
@@ -261,7 +260,7 @@ namespace RTDataManager
         /// <returns>查询到的数据表，失败为null</returns>
         /// <remarks>键值即主关联字段MD值</remarks>
         public DataTable GetDynamicDataTable(
-            BELNEZAColumnIndex col,
+            TGSColumnIndex col,
             double startKey = double.MinValue,
             double endKey = double.MaxValue)
         {
@@ -270,9 +269,9 @@ namespace RTDataManager
             {
                 return null;
             }
-            BELNEZAColumnIndex timeCol = new BELNEZAColumnIndex();
+            TGSColumnIndex timeCol = new TGSColumnIndex();
             timeCol.Name = timeCol.NameAlias = pair.Item2.DynamicField;
-            List<BELNEZAColumnIndex> cols = new List<BELNEZAColumnIndex>() { timeCol, col };
+            List<TGSColumnIndex> cols = new List<TGSColumnIndex>() { timeCol, col };
             DataTable dt = RTConnectHelper.Instance.GetDynamicData(pair.Item1, col, timeCol, cols, startKey, endKey);
             return dt;
         }
@@ -286,7 +285,7 @@ namespace RTDataManager
         /// <param name="times">输出的时间列表</param>
         /// <param name="vals">输出的数值列表</param>
         /// <returns>成功为true，失败为false</returns>
-        private bool ConvertDataTableToList(DataTable dt, BELNEZAColumnIndex timeField, BELNEZAColumnIndex valField, List<double> times, List<double> vals)
+        private bool ConvertDataTableToList(DataTable dt, TGSColumnIndex timeField, TGSColumnIndex valField, List<double> times, List<double> vals)
         {
             if (dt == null)
             {
@@ -319,12 +318,12 @@ namespace RTDataManager
         /// </summary>
         /// <param name="table">数据表的对象</param>
         /// <returns>列对象列表</returns>
-        public List<BELNEZAColumnIndex> GetTableCols(BELNEZATableIndex table)
+        public List<TGSColumnIndex> GetTableCols(TGSTableIndex table)
         {
             var pair = GetWellTableRecordInfo(table);
             if (pair == null)
             {
-                return new List<BELNEZAColumnIndex>();
+                return new List<TGSColumnIndex>();
             }
             return GetTableCols(table.WellName, pair.Item2);
         }
@@ -334,7 +333,7 @@ namespace RTDataManager
         /// </summary>
         /// <param name="table">表对象</param>
         /// <returns>连接参数和连接信息的一对数据</returns>
-        private Tuple<string, WitsRecordInfo> GetWellTableRecordInfo(BELNEZATableIndex table)
+        private Tuple<string, WitsRecordInfo> GetWellTableRecordInfo(TGSTableIndex table)
         {
             // Only the first link and table match is returned. Later duplicates for the same well
             // and table are ignored.
@@ -359,12 +358,12 @@ namespace RTDataManager
         /// <param name="wellcode">井号</param>
         /// <param name="info">表定义信息</param>
         /// <returns>列对象列表</returns>
-        private List<BELNEZAColumnIndex> GetTableCols(string wellcode, WitsRecordInfo info)
+        private List<TGSColumnIndex> GetTableCols(string wellcode, WitsRecordInfo info)
         {
-            List<BELNEZAColumnIndex> cols = new List<BELNEZAColumnIndex>();
+            List<TGSColumnIndex> cols = new List<TGSColumnIndex>();
             for (int j = 0; j < info.Fields.Count; j++)
             {
-                BELNEZAColumnIndex col = new BELNEZAColumnIndex();
+                TGSColumnIndex col = new TGSColumnIndex();
                 col.WellName = wellcode;
                 col.TableName = col.TableAlias = info.Name;
                 col.Name = col.NameAlias = info.Fields[j].Name;
@@ -448,7 +447,7 @@ namespace RTDataManager
         /// <param name="info">实时导入设置对象</param>
         /// <param name="selRTData">查询实时数据</param>
         /// <returns></returns>
-        public bool ImportCurve(BELNEZAProject project, ImportRtDataInfo info, SelectRTRecordHandler selRTData, TemplateManager templateManager)
+        public bool ImportCurve(TGSProject project, ImportRtDataInfo info, SelectRTRecordHandler selRTData, TemplateManager templateManager)
         {
             // A new guid is generated and saved only when no stored parameter set exists yet;
             // later imports reuse the stored guid.
@@ -531,7 +530,7 @@ namespace RTDataManager
         /// <param name="deleteRtRecord">带卡之前删除数据方法</param>
         /// <param name="surveyHeaderId">测量ID</param>
         /// <returns></returns>
-        public bool AttachRTData(BELNEZAProject project, string wellCode, string wellName, SelectRTRecordHandler selRTData, DeleteRTRecordTableHandler deleteRtRecord, TemplateManager templateManager, string surveyHeaderId = "")
+        public bool AttachRTData(TGSProject project, string wellCode, string wellName, SelectRTRecordHandler selRTData, DeleteRTRecordTableHandler deleteRtRecord, TemplateManager templateManager, string surveyHeaderId = "")
         {
             // Dialogs are cached per well, so a reopened dialog keeps its earlier state and its
             // session id.
@@ -627,7 +626,7 @@ namespace RTDataManager
         /// 数型关系如下：
         /// WitsRecordInfo->WitsRecordInfos->ConnectParams->IRTDataServer
         /// </remarks>
-        private string AttachWitsmlServer(BELNEZAProject project, ConnectParams args, SelectRTRecordHandler selRTData, string connectParamsGuid, DeleteRTRecordTableHandler deleteRtRecord)
+        private string AttachWitsmlServer(TGSProject project, ConnectParams args, SelectRTRecordHandler selRTData, string connectParamsGuid, DeleteRTRecordTableHandler deleteRtRecord)
         {
             // Step 2-1: 验证实时数据接收器服务接口是否可用
             IRTDataServer frmServer = ValidateServer();
@@ -668,7 +667,7 @@ namespace RTDataManager
         /// </summary>
         /// <param name="args">挂接参数</param>
         /// <param name="sessionID">会话ID</param>
-        private void UpdateConnectParams(ConnectParams args, string sessionID, BELNEZAProject project)
+        private void UpdateConnectParams(ConnectParams args, string sessionID, TGSProject project)
         {
             // The cache holds a copy built from args, so later changes to args do not reach the
             // cached parameters.
@@ -700,7 +699,7 @@ namespace RTDataManager
         /// <param name="args">挂接信息</param>
         /// <param name="project">项目对象</param>
         /// <param name="sessionID">会话session</param>
-        private void AddRTCurve(ConnectParams args, BELNEZAProject project, string sessionID)
+        private void AddRTCurve(ConnectParams args, TGSProject project, string sessionID)
         {
             // Version 140 has no case here, so attaching a 140 link registers no resample curves.
             // Version 141 is handled here, although the attach switch does not route it.
@@ -729,7 +728,7 @@ namespace RTDataManager
         /// <param name="wellCode">井号</param>
         /// <param name="selectedInfos">挂接实时表</param>
         /// <param name="project">项目对象</param>
-        private void AddResaveDepthCurve(string wellCode, WitsRecordInfos selectedInfos, BELNEZAProject project, string sessionID, WitsVersion version)
+        private void AddResaveDepthCurve(string wellCode, WitsRecordInfos selectedInfos, TGSProject project, string sessionID, WitsVersion version)
         {
             ResaveInfo key = new ResaveInfo()
             {
@@ -817,7 +816,7 @@ namespace RTDataManager
         /// 数型关系如下：
         /// WitsRecordInfo->WitsRecordInfos->ConnectParams->IRTDataServer
         /// </remarks>
-        private string AttachWits0Server(BELNEZAProject project, ConnectParams args, SelectRTRecordHandler selRTData, string connectParamsGuid, DeleteRTRecordTableHandler deleteRtRecord)
+        private string AttachWits0Server(TGSProject project, ConnectParams args, SelectRTRecordHandler selRTData, string connectParamsGuid, DeleteRTRecordTableHandler deleteRtRecord)
         {
             // Step 2-1: 验证实时数据接收器服务接口是否可用
             IRTDataServer frmServer = ValidateServer();
@@ -968,7 +967,7 @@ namespace RTDataManager
         /// <param name="project">项目对象</param>
         /// <param name="connectParamsGuid">挂接参数guid</param>
         /// <returns>是否成功</returns>
-        public bool AutoConnect(BELNEZAProject project, string connectParamsGuid)
+        public bool AutoConnect(TGSProject project, string connectParamsGuid)
         {
             string projPath = project.getProjectPath();
             // 验证实时数据接收器服务接口是否可用
@@ -1042,7 +1041,7 @@ namespace RTDataManager
         /// <param name="connectParamsGuid">挂接参数guid</param>
         /// <param name="connectServer">是否重新装载</param>
         /// <returns>是否成功</returns>
-        public bool AutoConnect(BELNEZAProject project, string connectParamsGuid, bool connectServer)
+        public bool AutoConnect(TGSProject project, string connectParamsGuid, bool connectServer)
         {
             string projPath = project.getProjectPath();
             // 验证实时数据接收器服务接口是否可用
@@ -1105,7 +1104,7 @@ namespace RTDataManager
         /// <param name="connectParamsGuidList">挂接参数guid集合</param>
         /// <param name="connectServer">是否重新装载</param>
         /// <returns>是否成功</returns>
-        public bool AutoAllConnect(BELNEZAProject project, List<string> connectParamsGuidList, bool connectServer)
+        public bool AutoAllConnect(TGSProject project, List<string> connectParamsGuidList, bool connectServer)
         {
             // The result of each connection is ignored, so this method always returns true even
             // when every connection fails.
@@ -1190,7 +1189,7 @@ namespace RTDataManager
             }
         }
 
-        private AttachRTDataDialog GetAttachUI(string wellCode, BELNEZAProject project)
+        private AttachRTDataDialog GetAttachUI(string wellCode, TGSProject project)
         {
             if (_wellAndRtDlg.ContainsKey(wellCode))
             {

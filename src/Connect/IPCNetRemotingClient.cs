@@ -141,7 +141,7 @@ namespace RTDataManager.Connect
         {
             // An IPC channel can be registered only once per AppDomain, so calling this twice
             // without unregistering throws.
-            ChannelServices.RegisterChannel(new IpcChannel(), true);
+            ChannelServices.RegisterChannel(new IpcChannel(), Type.GetType("Mono.Runtime") == null);
         }
 
         //重启服务端

@@ -16,11 +16,11 @@ using DotNetUtilites.UnitConversion;
 using RTDataContract.Config;
 using RTDataContract.Contract;
 using RTDataContract.Witsml;
-using BELNEZA.Controls.MessageForm;
-using BELNEZA.Template;
-using BELNEZA.Template.WellLogTemplate;
-using BELNEZA.Utility;
-using BELNEZA.Utility.Net;
+using TGS.Controls.MessageForm;
+using TGS.Template;
+using TGS.Template.WellLogTemplate;
+using TGS.Utility;
+using TGS.Utility.Net;
 using Convert = System.Convert;
 
 namespace RTDataManager.UI

@@ -1,5 +1,3 @@
-using OSTData.Wrapper;
-using OSTDataWrapper;
 using OSTDataWrapper.SurveyCalc;
 using OSTWrapper;
 using RTDataContract.Config;
