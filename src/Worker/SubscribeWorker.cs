@@ -79,7 +79,7 @@ namespace RTDataManager.Worker
                     }
                     Thread.Sleep(this.Interval);
                 }
-            }, this.cts.Token);
+            });
         }
 
         /// <summary>

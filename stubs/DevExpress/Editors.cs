@@ -401,7 +401,7 @@ namespace DevExpress.XtraEditors
                 }
                 _editValue = value;
                 _syncing = true;
-                DropDownStyle = Properties.TextEditStyle == TextEditStyles.DisableTextEditor ? ComboBoxStyle.DropDownList : ComboBoxStyle.DropDown;
+                ApplyStyle();
                 int index = Properties.Items.IndexOf(value);
                 if (SelectedIndex != index)
                 {
@@ -416,13 +416,24 @@ namespace DevExpress.XtraEditors
             }
         }
 
+        protected override void OnCreateControl()
+        {
+            base.OnCreateControl();
+            ApplyStyle();
+        }
+
+        private void ApplyStyle()
+        {
+            DropDownStyle = Properties.TextEditStyle == TextEditStyles.DisableTextEditor ? ComboBoxStyle.DropDownList : ComboBoxStyle.DropDown;
+        }
+
         private void SyncItems()
         {
             _syncing = true;
             object value = _editValue;
             Items.Clear();
             Items.AddRange(Properties.Items.ToArray());
-            DropDownStyle = Properties.TextEditStyle == TextEditStyles.DisableTextEditor ? ComboBoxStyle.DropDownList : ComboBoxStyle.DropDown;
+            ApplyStyle();
             if (DropDownStyle == ComboBoxStyle.DropDown)
             {
                 Text = Convert.ToString(value);

@@ -25,7 +25,7 @@ namespace RTReceiveServer
             catch (Exception e)
             {
                 // Another receiver already serves the channel.
-                Console.Error.WriteLine("RTReceiveServer: {0}", e.Message);
+                Console.Error.WriteLine("RTReceiveServer: not serving: {0}", e.GetBaseException().Message);
                 return 0;
             }
             RemoteObjectFactory.Server = new RTDataServer();
