@@ -26,6 +26,13 @@ namespace RTDataManager.Tests
 
         static Ui()
         {
+            // The runner's AppDomain base folder lacks the trailing separator a host's has, and the
+            // module appends "Config\RTData\..." to it.
+            AppDomainSetup setup = (AppDomainSetup)typeof(AppDomain).GetProperty("SetupInformationNoCopy", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AppDomain.CurrentDomain, null);
+            if (!setup.ApplicationBase.EndsWith("/"))
+            {
+                setup.ApplicationBase += "/";
+            }
             ManualResetEvent ready = new ManualResetEvent(false);
             Control marshal = null;
             Thread t = new Thread(() =>
@@ -70,12 +77,19 @@ namespace RTDataManager.Tests
         public static Func<T> Begin<T>(Func<T> f)
         {
             IAsyncResult r = _marshal.BeginInvoke(f);
-            return () => (T)_marshal.EndInvoke(r);
+            return () =>
+            {
+                if (!r.AsyncWaitHandle.WaitOne(30000))
+                {
+                    Run(() => Application.OpenForms.OfType<Form>().Where(w => w.Modal).ToList().ForEach(w => w.DialogResult = DialogResult.Cancel));
+                    Assert.True(false, "the window did not close: " + TakeMessages());
+                }
+                return (T)_marshal.EndInvoke(r);
+            };
         }
 
         public static string TakeMessages()
         {
-            Wait(() => true);
             Thread.Sleep(300);
             lock (Messages)
             {
@@ -91,7 +105,7 @@ namespace RTDataManager.Tests
         public static T Window<T>() where T : Form
         {
             T form = null;
-            Wait(() => (form = Run(() => Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible))) != null);
+            Wait(() => (form = Run(() => Application.OpenForms.OfType<T>().LastOrDefault(f => f.Visible))) != null);
             return form;
         }
 
