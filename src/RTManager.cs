@@ -986,15 +986,14 @@ namespace RTDataManager
             string sessionID = frmServer.Connect(args, projPath, connectServer);
 
             // The session may already be cached from an earlier connect. In that case only the
-            // parameters are replaced. The existing resave worker is marked Modified only when a
-            // reload was requested; it is looked up without a check, so a session cached before
-            // with connectServer false has no resave worker here.
+            // parameters are replaced. When a reload was requested, its resave worker is marked
+            // Modified, or started when an earlier connect without reload left it without one.
             if (_connParams.ContainsKey(sessionID))
             {
                 _connParams[sessionID] = new ConnectParams(args);
                 if (connectServer)
                 {
-                    _connResave[sessionID].Modified = true;
+                    UpdateConnectParams(args, sessionID, project);
                 }
             }
             else
@@ -1063,7 +1062,7 @@ namespace RTDataManager
                 _connParams[sessionID] = new ConnectParams(args);
                 if (connectServer)
                 {
-                    _connResave[sessionID].Modified = true;
+                    UpdateConnectParams(args, sessionID, project);
                 }
             }
             else
