@@ -1,0 +1,210 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using RTDataContract.Config;
+using RTDataContract.Contract;
+using TGS.DataInterface.DataModel;
+using TGS.DataInterface.DataModel.Entity;
+using TGSProjectManage;
+using Xunit;
+
+namespace RTDataManager.Tests
+{
+    public class DataJobTests
+    {
+        private static string Wits0Session(TGSProject project, string well, out int port, Action<ConnectParams> edit = null)
+        {
+            port = Wits0.FreePort();
+            ConnectParams p = Sessions.Wits0(well, port);
+            edit?.Invoke(p);
+            return Sessions.Connect(project, p, false);
+        }
+
+        private static TGSColumnIndex Col(string well, string table, string name)
+        {
+            return new TGSColumnIndex { WellName = well, TableName = table, Name = name, NameAlias = name };
+        }
+
+        [Fact]
+        public void CurveSubscribersCatchUpFromZeroThenFollowLiveFeed()
+        {
+            TGSProject project = new TGSProject(Folders.Temp());
+            int port;
+            string session = Wits0Session(project, "J8", out port);
+            Wits0.Send(port, Wits0.Frame(110, 1000, 113, 10), Wits0.Frame(110, 1002, 113, 14));
+            SubscribeFieldKey key = new SubscribeFieldKey(WitsVersion.WITS0, session, "J8") { RTTable = "WITS01", RTCurve = "ROPA" };
+            Dictionary<double, double> first = new Dictionary<double, double>(), late = new Dictionary<double, double>();
+            Action<Dictionary<double, double>, RTCurveData> collect = (d, c) =>
+            {
+                lock (d)
+                {
+                    for (int i = 0; i < c.Dims[0]; i++)
+                    {
+                        d[c.StartDepth + i * c.Interval] = c.Values[i];
+                    }
+                }
+            };
+
+            object id1 = RTManager.Instance.SubscribeRTCurve(key, (k, c) => collect(first, c));
+            Ui.Wait(() => first.ContainsKey(1002));
+            Wits0.Send(port, Wits0.Frame(110, 1004, 113, 18));
+            Ui.Wait(() => first.ContainsKey(1004));
+            object id2 = RTManager.Instance.SubscribeRTCurve(key, (k, c) => collect(late, c));
+            Ui.Wait(() => late.ContainsKey(1004));
+
+            Assert.Equal(new[] { 10.0, 12, 14, 16, 18 }, first.OrderBy(p => p.Key).Select(p => p.Value));
+            Assert.Equal(first, late);
+            RTManager.Instance.RemoveSubscribe(key, id1);
+            RTManager.Instance.RemoveSubscribe(key, id2);
+            Wits0.Send(port, Wits0.Frame(110, 1006, 113, 22));
+            System.Threading.Thread.Sleep(4000);
+            Assert.False(first.ContainsKey(1006) || late.ContainsKey(1006));
+        }
+
+        [Fact]
+        public void RecordSubscriberGetsNewRowsUntilRemoved()
+        {
+            TGSProject project = new TGSProject(Folders.Temp());
+            int port;
+            string session = Wits0Session(project, "J9", out port);
+            SubscribeRecordKey key = new SubscribeRecordKey(WitsVersion.WITS0, session, "J9", "WITS07", RTDataType.Well);
+            List<double> depths = new List<double>();
+            object id = RTManager.Instance.SubscribeRTTrajectory(key, (k, t) =>
+            {
+                lock (depths)
+                {
+                    depths.AddRange(t.Rows.Cast<DataRow>().Select(r => (double)r["DMEA"]));
+                }
+            });
+            Wits0.Send(port, Wits0.Frame(708, 500, 713, 1, 715, 30), Wits0.Frame(708, 530, 713, 3, 715, 35));
+            Ui.Wait(() => depths.Contains(530));
+            RTManager.Instance.RemoveSubscribe(key, id);
+            Wits0.Send(port, Wits0.Frame(708, 560, 713, 4, 715, 36));
+            System.Threading.Thread.Sleep(4000);
+            Assert.Equal(new[] { 500.0, 530 }, depths.Distinct());
+        }
+
+        [Fact]
+        public void AttachedTablesAndColumnsAreLookedUp()
+        {
+            TGSProject project = new TGSProject(Folders.Temp());
+            int port;
+            string session = Wits0Session(project, "J10", out port, p => p.Wits0Info.SelectedInfos.Infos[1].IsNeedReceive = false);
+
+            Assert.Equal("J10", RTManager.Instance.GetSessionParam(session).WellCode);
+            Assert.Contains("WITS01", RTManager.Instance.GetAllTables().Keys);
+            Assert.Equal(new[] { "WITS01" }, RTManager.Instance.GetAllTablesByWell("J10").Keys);
+            Assert.Equal(new[] { "WITS01", "WITS07" }, RTManager.Instance.GetWellCodeTables("J10").Select(t => t.TableName));
+            Assert.Contains(RTManager.Instance.GetTablesFromName("WITS07"), t => t.WellName == "J10");
+            Assert.Equal("DMEA", RTManager.Instance.GetRecordInfo(session, "WITS01").MainField);
+            Assert.Null(RTManager.Instance.GetRecordInfo(session, "WITS99"));
+            Assert.Equal(new[] { "DMEA", "SINC", "SAZC" }, RTManager.Instance.GetTableCols(new TGSTableIndex { WellName = "J10", TableName = "WITS07" }).Select(c => c.Name));
+            Assert.Empty(RTManager.Instance.GetTableCols(new TGSTableIndex { WellName = "J10", TableName = "WITS99" }));
+        }
+
+        [Fact]
+        public void DynamicDataIsReadByKeyRange()
+        {
+            TGSProject project = new TGSProject(Folders.Temp());
+            int port;
+            Wits0Session(project, "J11", out port);
+            Wits0.Send(port, Wits0.Frame(110, 1000, 113, 10), Wits0.Frame(110, 1001, 113, 11), Wits0.Frame(110, 1002, 113, 12));
+            TGSColumnIndex rop = Col("J11", "WITS01", "ROPA");
+            Ui.Wait(() => RTManager.Instance.GetDynamicDataTable(rop)?.Rows.Count == 3);
+
+            List<double> times = new List<double>(), vals = new List<double>();
+            Assert.True(RTManager.Instance.GetDynamicData(rop, times, vals, 1000.5, 1002));
+            Assert.Equal(new[] { 1001.0, 1002 }, times);
+            Assert.Equal(new[] { 11.0, 12 }, vals);
+
+            times.Clear();
+            vals.Clear();
+            Assert.True(RTManager.Instance.GetDynamicData(rop, rop, times, vals, 10.5, 11.5));
+            Assert.Equal(new[] { 1001.0 }, times);
+            Assert.Equal(new[] { 11.0 }, vals);
+
+            Assert.Equal(new[] { "DMEA", "ROPA" }, RTManager.Instance.GetDynamicDataTable(rop, 1001).Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+            Assert.False(RTManager.Instance.GetDynamicData(Col("J11", "WITS99", "ROPA"), times, vals));
+        }
+
+        [Fact]
+        public void TablesAndColumnsAreDeletedFromSavedParameters()
+        {
+            TGSProject project = new TGSProject(Folders.Temp());
+            int port = Wits0.FreePort();
+            string guid = Sessions.Save(project, Sessions.Wits0("J12", port));
+            Sessions.Connect(() => RTManager.Instance.AutoConnect(project, guid, false));
+
+            RTManager.Instance.DeleteTableCol(project.getProjectPath(), "J12", guid, "WITS01", "ROPA");
+            RTManager.Instance.DeleteTable(project.getProjectPath(), "J12", guid, "WITS07");
+
+            List<WitsRecordInfo> saved = ConnectParams.GetConnectParams(project.getProjectPath(), guid).Wits0Info.SelectedInfos.Infos;
+            Assert.Equal(new[] { "WITS01" }, saved.Select(r => r.Name));
+            Assert.Null(saved[0]["ROPA"]);
+            Assert.NotNull(saved[0]["WOBA"]);
+            Assert.Null(RTManager.Instance.GetRecordInfo(Sessions.Connect(() => RTManager.Instance.AutoConnect(project, guid, false)), "WITS01")["ROPA"]);
+
+            string other = Sessions.Save(project, Sessions.Wits0("J12-not-connected", port));
+            RTManager.Instance.DeleteTable(project.getProjectPath(), "J12-not-connected", other, "WITS01");
+            Assert.Equal(new[] { "WITS07" }, ConnectParams.GetConnectParams(project.getProjectPath(), other).Wits0Info.SelectedInfos.Infos.Select(r => r.Name));
+        }
+
+        [Fact]
+        public void SurveyRecordIsResavedAsRecomputedStations()
+        {
+            TGSProject project = new TGSProject(Folders.Temp());
+            project.addEntityList(new List<SurveyHeader> { new SurveyHeader { survey_header_id = "SH13", wellbore_id = "J13" } });
+            project.addEntityList(new List<SurveyScenario> { new SurveyScenario { wellbore_id = "J13", def_survey_header_id = "SH13" } });
+            int port = Wits0.FreePort();
+            ConnectParams p = Sessions.Wits0("J13", port);
+            p.SurveyHeaderId = "SH13";
+            Sessions.Connect(project, p);
+
+            Wits0.Send(port, Wits0.Frame(708, 500, 713, 0, 715, 30), Wits0.Frame(708, 530, 713, 3, 715, 30));
+            Ui.Wait(() => project.getEntityList<SurveyStation>().Count == 2);
+            Wits0.Send(port, Wits0.Frame(708, 530, 713, 3, 715, 30), Wits0.Frame(708, 560, 713, 6, 715, 30));
+            Ui.Wait(() => project.getEntityList<SurveyStation>().Count == 3);
+
+            List<SurveyStation> stations = new TGSProject(project.getProjectPath()).getEntityList<SurveyStation>().OrderBy(s => s.MD).ToList();
+            Assert.Equal(new[] { 500.0, 530, 560 }, stations.Select(s => s.MD));
+            Assert.Equal(new[] { 1, 0, 0 }, stations.Select(s => s.station_type));
+            Assert.Equal(500, stations[0].TVD, 6);
+            // Minimum curvature from 0 to 3 degrees over 30 m along azimuth 30.
+            double dl = 3 * Math.PI / 180;
+            double step = 15 * Math.Sin(dl) * (2 / dl * Math.Tan(dl / 2));
+            Assert.Equal(step * Math.Cos(Math.PI / 6), stations[1].NS, 6);
+            Assert.Equal(500 + 15 * (1 + Math.Cos(dl)) * (2 / dl * Math.Tan(dl / 2)), stations[1].TVD, 6);
+            Assert.Equal(3, stations[2].DLS, 6);
+        }
+
+        [Fact]
+        public void CurveTakesDepthFromAnotherTableByTime()
+        {
+            TGSProject project = new TGSProject(Folders.Temp());
+            WitsRecordInfos layout = new WitsRecordInfos();
+            WitsRecordInfo a = new WitsRecordInfo { Name = "A", MainField = "TIME", DynamicField = "TIME", DepthTable = "B", IsNeedReceive = true };
+            a.Fields.Add(new FieldInfo { Name = "TIME", SourceName = "106", IsNeedReceive = true });
+            a.Fields.Add(new FieldInfo { Name = "ROPA", SourceName = "113", RelyField = "DMEA", IsNeedReceive = true });
+            a.Resample.SampleFields.Add("ROPA");
+            a.Resample.SampleInterval = 1;
+            WitsRecordInfo b = new WitsRecordInfo { Name = "B", MainField = "TIME", DynamicField = "TIME", IsNeedReceive = true };
+            b.Fields.Add(new FieldInfo { Name = "TIME", SourceName = "206", IsNeedReceive = true });
+            b.Fields.Add(new FieldInfo { Name = "DMEA", SourceName = "210", IsNeedReceive = true });
+            layout.Infos.AddRange(new[] { a, b });
+            int port = Wits0.FreePort();
+            Sessions.Connect(project, Sessions.Wits0("J13b", port, layout));
+            ICurveList curves = project.getWellDataCurve("J13b", "TGS_T_C_Curves");
+
+            Wits0.Send(port, Wits0.Frame(106, 1, 113, 10, 206, 1, 210, 1000), Wits0.Frame(106, 2, 113, 20),
+                Wits0.Frame(106, 3, 113, 30, 206, 3, 210, 1004), Wits0.Frame(106, 4, 113, 40));
+            Ui.Wait(() => curves.getCurve("ROPA")?.getData(0)?.Length == 5);
+            Assert.Equal(new[] { 10.0, 15, 20, 25, 30 }, curves.getCurve("ROPA").getData(0));
+
+            Wits0.Send(port, Wits0.Frame(106, 5, 113, 50, 206, 5, 210, 1008));
+            Ui.Wait(() => curves.getCurve("ROPA").getData(0).Length == 9);
+            Assert.Equal(new[] { 10.0, 15, 20, 25, 30, 35, 40, 45, 50 }, curves.getCurve("ROPA").getData(0));
+            Assert.Equal(1008, curves.getCurve("ROPA").getStopDepth());
+        }
+    }
+}
