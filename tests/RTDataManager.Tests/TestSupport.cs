@@ -131,10 +131,15 @@ namespace RTDataManager.Tests
 
         public static object Call(object o, string name, params object[] args)
         {
-            return Call(o.GetType(), o, name, args);
+            return Invoke(o.GetType(), o, name, args);
         }
 
-        public static object Call(Type t, object o, string name, params object[] args)
+        public static object CallStatic(Type t, string name, params object[] args)
+        {
+            return Invoke(t, null, name, args);
+        }
+
+        private static object Invoke(Type t, object o, string name, object[] args)
         {
             MethodInfo m = t.GetMethods(ALL).First(x => x.Name == name && x.GetParameters().Length == args.Length);
             try

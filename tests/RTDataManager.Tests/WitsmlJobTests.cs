@@ -99,7 +99,7 @@ namespace RTDataManager.Tests
             AttachRTDataDialog dlg = Ui.Window<AttachRTDataDialog>();
             Ui.Run(() => Sessions.Control<SimpleButton>(dlg, "btnCancel").PerformClick());
             Assert.False(first());
-            Assert.Contains(user, File.ReadAllText(RtDataRecordConfig.CONFIG_PATH));
+            Assert.Contains(user, Ui.Run(() => File.ReadAllText(RtDataRecordConfig.CONFIG_PATH)));
 
             Func<bool> second = Ui.Begin(() => RTManager.Instance.AttachRTData(project, "J3b", "J3b", (k, r, g, f) => { }, null, project.GetTemplateManager()));
             dlg = Ui.Window<AttachRTDataDialog>();
