@@ -54,8 +54,8 @@ namespace RTDataManager.Tests
             int port = Wits0.FreePort();
             Sessions.Connect(project, Sessions.Wits0("J5", port));
 
-            Func<bool> result = Ui.Begin(() => RTManager.Instance.AttachRTData(project, "J5", "J5", (k, r, g, f) => { }, null, project.GetTemplateManager()));
-            AttachRTDataDialog dlg = Ui.Window<AttachRTDataDialog>();
+            Func<bool> result;
+            AttachRTDataDialog dlg = Sessions.Open(project, "J5", new List<string>(), out result);
             Ui.Run(() =>
             {
                 Assert.Equal("WITS0", Sessions.Control<ComboBoxEdit>(dlg, "versionEditor").EditValue);

@@ -72,19 +72,29 @@ namespace RTDataManager.Tests
         }
 
         /// <summary>
-        /// Attaches a well to WITS0 on 127.0.0.1:port in server mode through the dialog, as a user
-        /// would; returns the dialog.
+        /// Opens the attach dialog for a well as the host does; the keys offered at Start are
+        /// collected as table.curve in selected.
         /// </summary>
-        public static AttachRTDataDialog AttachWits0(TGSProject project, string well, int port, List<string> selected)
+        public static AttachRTDataDialog Open(TGSProject project, string well, List<string> selected, out Func<bool> result)
         {
-            Func<bool> result = Ui.Begin(() => RTManager.Instance.AttachRTData(project, well, well, (k, r, g, f) =>
+            result = Ui.Begin(() => RTManager.Instance.AttachRTData(project, well, well, (k, r, g, f) =>
             {
                 lock (selected)
                 {
                     selected.Add(k.RTTable + "." + ((SubscribeFieldKey)k).RTCurve);
                 }
             }, null, project.GetTemplateManager()));
-            AttachRTDataDialog dlg = Ui.Window<AttachRTDataDialog>();
+            return Ui.Window<AttachRTDataDialog>();
+        }
+
+        /// <summary>
+        /// Attaches a well to WITS0 on 127.0.0.1:port in server mode through the dialog, as a user
+        /// would; returns the dialog.
+        /// </summary>
+        public static AttachRTDataDialog AttachWits0(TGSProject project, string well, int port, List<string> selected)
+        {
+            Func<bool> result;
+            AttachRTDataDialog dlg = Open(project, well, selected, out result);
             Ui.Run(() =>
             {
                 Control<ComboBoxEdit>(dlg, "versionEditor").SelectedIndex = 0;

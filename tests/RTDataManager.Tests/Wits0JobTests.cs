@@ -43,8 +43,8 @@ namespace RTDataManager.Tests
             int port = Wits0.FreePort();
             Sessions.AttachWits0(project, "J4", port, new List<string>());
 
-            var reopened = Ui.Begin(() => RTManager.Instance.AttachRTData(project, "J4", "J4", (k, r, g, f) => { }, null, project.GetTemplateManager()));
-            AttachRTDataDialog dlg = Ui.Window<AttachRTDataDialog>();
+            System.Func<bool> reopened;
+            AttachRTDataDialog dlg = Sessions.Open(project, "J4", new List<string>(), out reopened);
             Ui.Run(() =>
             {
                 Assert.True(Sessions.Control<SimpleButton>(dlg, "btn_stop").Enabled);

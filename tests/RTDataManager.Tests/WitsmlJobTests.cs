@@ -19,16 +19,9 @@ namespace RTDataManager.Tests
         /// <summary>
         /// Opens the dialog for a well, chooses WITSML 1.3, types the store and logs in.
         /// </summary>
-        private static Func<bool> Login(TGSProject project, string well, string store, string user, string password, List<string> selected = null)
+        private static AttachRTDataDialog Login(TGSProject project, string well, string store, string user, string password, out Func<bool> result, List<string> selected = null)
         {
-            Func<bool> result = Ui.Begin(() => RTManager.Instance.AttachRTData(project, well, well, (k, r, g, f) =>
-            {
-                lock (selected)
-                {
-                    selected.Add(k.RTTable + "." + ((SubscribeFieldKey)k).RTCurve);
-                }
-            }, null, project.GetTemplateManager()));
-            AttachRTDataDialog dlg = Ui.Window<AttachRTDataDialog>();
+            AttachRTDataDialog dlg = Sessions.Open(project, well, selected ?? new List<string>(), out result);
             Ui.Run(() =>
             {
                 Sessions.Control<ComboBoxEdit>(dlg, "versionEditor").SelectedIndex = 2;
@@ -37,7 +30,7 @@ namespace RTDataManager.Tests
                 Sessions.Control<ComboBoxEdit>(dlg, "passwordEditor").Text = password;
                 Sessions.Control<SimpleButton>(dlg, "btnLogin").PerformClick();
             });
-            return result;
+            return dlg;
         }
 
         [Fact]
@@ -46,8 +39,8 @@ namespace RTDataManager.Tests
             string store = Folders.Store();
             TGSProject project = new TGSProject(Folders.Temp());
             List<string> selected = new List<string>();
-            Func<bool> result = Login(project, "J2", store, "u", "p", selected);
-            AttachRTDataDialog dlg = Ui.Window<AttachRTDataDialog>();
+            Func<bool> result;
+            AttachRTDataDialog dlg = Login(project, "J2", store, "u", "p", out result, selected);
             TreeList tree = Sessions.Control<TreeList>(dlg, "curveTree");
             Ui.Run(() =>
             {
@@ -78,8 +71,8 @@ namespace RTDataManager.Tests
         public void WrongStoreFailsLoginWithMessage()
         {
             TGSProject project = new TGSProject(Folders.Temp());
-            Func<bool> result = Login(project, "J2b", Path.Combine(Folders.Temp(), "missing"), "u", "p");
-            AttachRTDataDialog dlg = Ui.Window<AttachRTDataDialog>();
+            Func<bool> result;
+            AttachRTDataDialog dlg = Login(project, "J2b", Path.Combine(Folders.Temp(), "missing"), "u", "p", out result);
             Assert.Contains("登录失败", Ui.TakeMessages());
             Ui.Run(() =>
             {
@@ -95,14 +88,13 @@ namespace RTDataManager.Tests
             string store = Folders.Store();
             string user = "user" + Guid.NewGuid().ToString("N");
             TGSProject project = new TGSProject(Folders.Temp());
-            Func<bool> first = Login(project, "J3a", store, user, "secret");
-            AttachRTDataDialog dlg = Ui.Window<AttachRTDataDialog>();
+            Func<bool> first, second;
+            AttachRTDataDialog dlg = Login(project, "J3a", store, user, "secret", out first);
             Ui.Run(() => Sessions.Control<SimpleButton>(dlg, "btnCancel").PerformClick());
             Assert.False(first());
             Assert.Contains(user, Ui.Run(() => File.ReadAllText(RtDataRecordConfig.CONFIG_PATH)));
 
-            Func<bool> second = Ui.Begin(() => RTManager.Instance.AttachRTData(project, "J3b", "J3b", (k, r, g, f) => { }, null, project.GetTemplateManager()));
-            dlg = Ui.Window<AttachRTDataDialog>();
+            dlg = Sessions.Open(project, "J3b", new List<string>(), out second);
             Ui.Run(() =>
             {
                 Sessions.Control<ComboBoxEdit>(dlg, "versionEditor").SelectedIndex = 2;
