@@ -31,7 +31,6 @@ namespace TGS.DataInterface.DataModel
     /// </summary>
     public interface ICurve
     {
-        string getCurveName();
         void setCurveName(string name);
         void setWellName(string wellName);
         void setUnit(string unit);
@@ -71,7 +70,6 @@ namespace TGS.DataInterface.DataModel
         public int Version;
         public double[] Data;
 
-        public string getCurveName() { return Name; }
         public void setCurveName(string name) { Name = name; }
         public void setWellName(string wellName) { WellName = wellName; }
         public void setUnit(string unit) { Unit = unit; }
@@ -188,6 +186,5 @@ namespace TGS.DataInterface.DataModel.Entity
     /// </summary>
     public class ProjectTarget
     {
-        public string target_id;
     }
 }

@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Xml.Serialization;
 using TGS.DataInterface.DataModel;
 using TGS.Template;
+using TGS.Utility;
 
 namespace TGSProjectManage
 {
@@ -21,11 +22,6 @@ namespace TGSProjectManage
         private readonly Dictionary<string, CurveList> _curveLists = new Dictionary<string, CurveList>();
         private readonly Dictionary<Type, IList> _entities = new Dictionary<Type, IList>();
         private static TemplateManager _templateManager;
-
-        /// <summary>
-        /// Raised with a copy of each curve changed by a module.
-        /// </summary>
-        public event Action<ICurve> CurveChanged;
 
         public TGSProject(string path)
         {
@@ -70,9 +66,12 @@ namespace TGSProjectManage
             }
         }
 
+        /// <summary>
+        /// Tells the host's views that a curve changed; this stand-in logs it.
+        /// </summary>
         public void OnCurveChangedEvent(ICurve curve)
         {
-            CurveChanged?.Invoke(curve);
+            LogHelper.Instance.InfoFormat("curve changed: {0}", ((Curve)curve).Name);
         }
 
         /// <summary>
