@@ -22,10 +22,9 @@ namespace RTReceiveServer
             {
                 ChannelServices.RegisterChannel(new IpcServerChannel(props, new BinaryServerFormatterSinkProvider { TypeFilterLevel = TypeFilterLevel.Full }), false);
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 // Another receiver already serves the channel.
-                Console.Error.WriteLine("RTReceiveServer: not serving: {0}", e.GetBaseException().Message);
                 return 0;
             }
             RemoteObjectFactory.Server = new RTDataServer();
