@@ -89,7 +89,7 @@ namespace RTReceiveServer
             lock (s)
             {
                 s.Tables.Remove(record.Name);
-                s.AddRows(record, rows, double.MinValue);
+                s.AddRows(record, rows, double.NegativeInfinity);
             }
             WitsRecordInfo selected = param.WitsmlInfo.SelectedInfos.Infos.FirstOrDefault(i => i.Name == record.Name);
             List<double> indexes = rows.Where(r => r.ContainsKey(index)).Select(r => r[index]).ToList();

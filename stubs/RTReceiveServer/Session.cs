@@ -241,8 +241,8 @@ namespace RTReceiveServer
         }
 
         /// <summary>
-        /// Appends rows (values by source name) whose index is past after to the record's table,
-        /// one column per received field.
+        /// Appends rows (values by source name) whose index is past after (all rows for negative
+        /// infinity) to the record's table, one column per received field.
         /// </summary>
         public void AddRows(WitsRecordInfo record, List<Dictionary<string, double>> rows, double after)
         {
