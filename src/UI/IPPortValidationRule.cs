@@ -28,9 +28,9 @@ namespace RTDataManager.UI
             if (index == -1)
                 index = 0;
             this.ErrorType = ErrorType.Critical;
-            // The first ':' separates IP and port, so an IPv6 address will be split at its first
-            // colon and fail the IP check.
-            int length = str.IndexOf(':');
+            // The first ':' after the prefix separates IP and port, so an IPv6 address will be split
+            // at its first colon and fail the IP check.
+            int length = str.IndexOf(':', index);
             if (length == -1)
             {
                 this.ErrorType = ErrorType.Critical;
