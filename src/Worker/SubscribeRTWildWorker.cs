@@ -185,11 +185,8 @@ namespace RTDataManager.Worker
                 return;
             }
 
-            //第一次更新的数据进行重新加工
-            if (data.Item2 < this.cursorValue)
-            {
-                data = this.CheckFirstData(data, this.cursorValue);
-            }
+            // The first table after catch-up may repeat rows below the cursor; later ones lose none.
+            data = this.CheckFirstData(data, this.cursorValue);
            
             // After trimming nothing may remain; nothing is delivered then.
             if (data.Item1.Rows.Count == 0)

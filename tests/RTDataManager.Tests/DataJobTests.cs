@@ -69,20 +69,31 @@ namespace RTDataManager.Tests
             int port;
             string session = Wits0Session(project, "J9", out port);
             SubscribeRecordKey key = new SubscribeRecordKey(WitsVersion.WITS0, session, "J9", "WITS07", RTDataType.Well);
-            List<double> depths = new List<double>();
-            object id = RTManager.Instance.SubscribeRTTrajectory(key, (k, t) =>
+            List<double> first = new List<double>(), late = new List<double>();
+            Func<List<double>, Action<SubscribeRecordKey, DataTable>> collect = d => (k, t) =>
             {
-                lock (depths)
+                lock (d)
                 {
-                    depths.AddRange(t.Rows.Cast<DataRow>().Select(r => (double)r["DMEA"]));
+                    d.AddRange(t.Rows.Cast<DataRow>().Select(r => (double)r["DMEA"]));
                 }
-            });
-            Wits0.Send(port, Wits0.Frame(708, 500, 713, 1, 715, 30), Wits0.Frame(708, 530, 713, 3, 715, 35));
-            Ui.Wait(() => depths.Contains(530));
-            RTManager.Instance.RemoveSubscribe(key, id);
-            Wits0.Send(port, Wits0.Frame(708, 560, 713, 4, 715, 36));
+            };
+            object id1 = RTManager.Instance.SubscribeRTTrajectory(key, collect(first));
+            Wits0.Send(port, Wits0.Frame(708, 1000, 713, 2, 715, 100));
+            Ui.Wait(() => first.Contains(1000));
+            // Sent right after the shared poll, so the late subscriber catches up past it.
+            Wits0.Send(port, Wits0.Frame(708, 1030, 713, 5, 715, 102), Wits0.Frame(708, 1060, 713, 6, 715, 103));
+            object id2 = RTManager.Instance.SubscribeRTTrajectory(key, collect(late));
+            Ui.Wait(() => first.Contains(1060));
+            RTManager.Instance.RemoveSubscribe(key, id1);
+            RTManager.Instance.RemoveSubscribe(key, id2);
+            Wits0.Send(port, Wits0.Frame(708, 1090, 713, 7, 715, 104));
             System.Threading.Thread.Sleep(4000);
-            Assert.Equal(new[] { 500.0, 530 }, depths.Distinct());
+
+            // Only the row at a subscriber's cursor may come again, where its catch-up meets the live feed.
+            foreach (List<double> d in new[] { first, late })
+            {
+                Assert.Equal(new[] { 1000.0, 1030, 1060 }, d.Where((v, i) => i == 0 || v != d[i - 1]));
+            }
         }
 
         [Fact]
