@@ -1208,6 +1208,8 @@ namespace RTDataManager
                 AutoConnectInfo info = _autoConnectInfos[wellCode];
                 dlg.InitTemplateManager(project.GetTemplateManager());
                 dlg?.LoadData(info.ConnectParamsGuid, info.Connect, info.ConnectServer);
+                // Stop in the restored dialog ends the well's auto-connected session.
+                dlg.SessionID = _connParams.FirstOrDefault(p => p.Key != "" && p.Value.WellCode == wellCode).Key;
                 UIFrame.EndProgress("加载完成");
             }
             return dlg;

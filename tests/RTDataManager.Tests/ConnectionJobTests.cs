@@ -64,9 +64,11 @@ namespace RTDataManager.Tests
                 Assert.Equal(new[] { "WITS01", "WITS07" }, Sessions.Control<TreeList>(dlg, "curveTree").Nodes.Select(n => n.GetValue("col_name")));
                 Assert.True(Sessions.Control<SimpleButton>(dlg, "btn_stop").Enabled);
                 Assert.False(Sessions.Control<SimpleButton>(dlg, "btnOK").Enabled);
+                Sessions.Control<SimpleButton>(dlg, "btn_stop").PerformClick();
                 Sessions.Control<SimpleButton>(dlg, "btnCancel").PerformClick();
             });
             Assert.False(result());
+            Assert.ThrowsAny<System.Net.Sockets.SocketException>(() => Wits0.Send(port, Wits0.Frame(110, 1000)));
         }
 
         [Fact]
