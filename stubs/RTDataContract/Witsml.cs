@@ -223,7 +223,11 @@ namespace RTDataContract.Witsml
             {
                 return d;
             }
-            return DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.None, out t) ? t.ToOADate() : double.NaN;
+            // A date is handed as its OLE Automation date cut to the 15 significant digits that the
+            // module keeps when it reads a value back as text, so a range it asks by that value
+            // still holds the row.
+            return DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.None, out t)
+                ? double.Parse(t.ToOADate().ToString("G15", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture) : double.NaN;
         }
     }
 }

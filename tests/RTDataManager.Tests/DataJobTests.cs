@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.IO;
 using System.Linq;
 using RTDataContract.Config;
 using RTDataContract.Contract;
@@ -193,29 +194,36 @@ namespace RTDataManager.Tests
         public void CurveTakesDepthFromAnotherTableByTime()
         {
             TGSProject project = new TGSProject(Folders.Temp());
-            WitsRecordInfos layout = new WitsRecordInfos();
-            WitsRecordInfo a = new WitsRecordInfo { Name = "A", MainField = "TIME", DynamicField = "TIME", DepthTable = "B", IsNeedReceive = true };
-            a.Fields.Add(new FieldInfo { Name = "TIME", SourceName = "106", IsNeedReceive = true });
-            a.Fields.Add(new FieldInfo { Name = "ROPA", SourceName = "113", RelyField = "DMEA", IsNeedReceive = true });
-            a.Resample.SampleFields.Add("ROPA");
-            a.Resample.SampleInterval = 1;
-            WitsRecordInfo b = new WitsRecordInfo { Name = "B", MainField = "TIME", DynamicField = "TIME", IsNeedReceive = true };
-            b.Fields.Add(new FieldInfo { Name = "TIME", SourceName = "206", IsNeedReceive = true });
-            b.Fields.Add(new FieldInfo { Name = "DMEA", SourceName = "210", IsNeedReceive = true });
-            layout.Infos.AddRange(new[] { a, b });
-            int port = Wits0.FreePort();
-            Sessions.Connect(project, Sessions.Wits0("J13b", port, layout));
+            string store = Folders.Store();
+            Action<string, string> logs = (timeRows, mudRows) => File.WriteAllText(Path.Combine(store, "logs.xml"), "<logs>" +
+                "<log uidWell=\"W1\" uidWellbore=\"B1\" uid=\"L1\"><name>Time</name><indexType>date time</indexType><indexCurve>TIME</indexCurve>" +
+                "<logCurveInfo><mnemonic>TIME</mnemonic></logCurveInfo><logCurveInfo><mnemonic>DEPTH</mnemonic></logCurveInfo><logData>" + timeRows + "</logData></log>" +
+                "<log uidWell=\"W1\" uidWellbore=\"B1\" uid=\"L2\"><name>Mud</name><indexType>date time</indexType><indexCurve>TIME</indexCurve>" +
+                "<logCurveInfo><mnemonic>TIME</mnemonic></logCurveInfo><logCurveInfo><mnemonic>FLOW</mnemonic></logCurveInfo><logData>" + mudRows + "</logData></log></logs>");
+            logs("<data>2026-12-14T01:00:00,500</data><data>2026-12-14T01:00:10,501</data><data>2026-12-14T01:00:20,503</data>",
+                "<data>2026-12-14T01:00:00,30</data><data>2026-12-14T01:00:10,32</data><data>2026-12-14T01:00:20,36</data>");
+            WitsRecordInfo mud = new WitsRecordInfo { Name = "Mud", MainField = "TIME", DynamicField = "TIME", DepthTable = "Time", IsNeedReceive = true };
+            mud.Fields.Add(new FieldInfo { Name = "TIME", SourceName = "TIME", IsNeedReceive = true });
+            mud.Fields.Add(new FieldInfo { Name = "FLOW", SourceName = "FLOW", RelyField = "DEPTH", IsNeedReceive = true });
+            mud.Resample.SampleFields.Add("FLOW");
+            mud.Resample.SampleInterval = 1;
+            WitsRecordInfo time = new WitsRecordInfo { Name = "Time", MainField = "TIME", DynamicField = "TIME", IsNeedReceive = true };
+            time.Fields.Add(new FieldInfo { Name = "TIME", SourceName = "TIME", IsNeedReceive = true });
+            time.Fields.Add(new FieldInfo { Name = "DEPTH", SourceName = "DEPTH", IsNeedReceive = true });
+            ConnectParams p = new ConnectParams { Version = WitsVersion.WITSML_VER_1_3, WellCode = "J13b", WellName = "J13b" };
+            p.WitsmlInfo = new WitsmlParams { ServiceUrl = store, UidWell = "W1", UidWellBore = "B1" };
+            p.WitsmlInfo.SelectedInfos.Infos.AddRange(new[] { mud, time });
+            Sessions.Connect(project, p);
             ICurveList curves = project.getWellDataCurve("J13b", "TGS_T_C_Curves");
 
-            Wits0.Send(port, Wits0.Frame(106, 1, 113, 10, 206, 1, 210, 1000), Wits0.Frame(106, 2, 113, 20),
-                Wits0.Frame(106, 3, 113, 30, 206, 3, 210, 1004), Wits0.Frame(106, 4, 113, 40));
-            Ui.Wait(() => curves.getCurve("ROPA")?.getData(0)?.Length == 5);
-            Assert.Equal(new[] { 10.0, 15, 20, 25, 30 }, curves.getCurve("ROPA").getData(0));
+            Ui.Wait(() => curves.getCurve("FLOW")?.getData(0)?.Length == 4);
+            Assert.Equal(new[] { 30.0, 32, 34, 36 }, curves.getCurve("FLOW").getData(0));
 
-            Wits0.Send(port, Wits0.Frame(106, 5, 113, 50, 206, 5, 210, 1008));
-            Ui.Wait(() => curves.getCurve("ROPA").getData(0).Length == 9);
-            Assert.Equal(new[] { 10.0, 15, 20, 25, 30, 35, 40, 45, 50 }, curves.getCurve("ROPA").getData(0));
-            Assert.Equal(1008, curves.getCurve("ROPA").getStopDepth());
+            logs("<data>2026-12-14T01:00:00,500</data><data>2026-12-14T01:00:10,501</data><data>2026-12-14T01:00:20,503</data><data>2026-12-14T01:00:30,505</data>",
+                "<data>2026-12-14T01:00:00,30</data><data>2026-12-14T01:00:10,32</data><data>2026-12-14T01:00:20,36</data><data>2026-12-14T01:00:30,40</data>");
+            Ui.Wait(() => curves.getCurve("FLOW").getData(0).Length == 6);
+            Assert.Equal(new[] { 30.0, 32, 34, 36, 38, 40 }, curves.getCurve("FLOW").getData(0));
+            Assert.Equal(505, curves.getCurve("FLOW").getStopDepth());
         }
     }
 }
