@@ -185,7 +185,7 @@ namespace RTDataManager.Worker
                 return;
             }
 
-            // The first table after catch-up may repeat rows below the cursor; later ones lose none.
+            // Rows below the cursor came in catch-up; only the first table after it holds any, later ones keep all rows.
             data = this.CheckFirstData(data, this.cursorValue);
            
             // After trimming nothing may remain; nothing is delivered then.
