@@ -25,8 +25,8 @@ namespace RTDataManager.Worker
 		/// sit on a grid line, such as 3.0000000001, from jumping a whole step.
 		/// </summary>
 		public static readonly Func<double, double>[] SCOPE_CALC = new Func<double, double>[2] {
-			(double v) => Math.Floor(v + 1E-08),
-			(double v) => Math.Ceiling(v - 1E-08)
+			(double v) => Math.Ceiling(v - 1E-08),
+			(double v) => Math.Floor(v + 1E-08)
 		};
 
 		/// <summary>

@@ -29,9 +29,9 @@ namespace RTDataManager.Tests
         public void ResampleSnapsToGridInterpolatesAndExtendsEitherWay()
         {
             Curve fresh = Resample(new Curve { Interval = 0.5 }, true, 100.2, 1, 101.2, 2);
-            Assert.Equal(100.5, fresh.StartDepth);
-            Assert.Equal(101, fresh.StopDepth);
-            Assert.Equal(new[] { 1.3, 1.8 }, fresh.Data, new RoundedComparer());
+            Assert.Equal(100, fresh.StartDepth);
+            Assert.Equal(101.5, fresh.StopDepth);
+            Assert.Equal(new[] { 0.8, 1.3, 1.8, 2.3 }, fresh.Data, new RoundedComparer());
 
             Curve right = Resample(new Curve { Interval = 0.5, StartDepth = 100, StopDepth = 101, Data = new[] { 1.0, 2, 3 } }, true, 100.5, 20, 102, 50);
             Assert.Equal(new[] { 1.0, 20, 30, 40, 50 }, right.Data);
