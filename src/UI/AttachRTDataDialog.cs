@@ -405,10 +405,10 @@ namespace RTDataManager.UI
                 if (ri.LogIndexType == "date time" || ri.LogIndexType.Contains("date"))
                 {
                     // MinValue and MaxValue are OLE Automation dates for date-indexed logs, so
-                    // FromOADate turns them into readable times; with "hh" the hour is on a
-                    // 12-hour clock.
-                    min = DateTime.FromOADate(ri.MinValue).ToString("yyyy-M-d hh:mm:ss");
-                    max = DateTime.FromOADate(ri.MaxValue).ToString("yyyy-M-d hh:mm:ss");
+                    // FromOADate turns them into readable times, with the hour on the 24-hour
+                    // clock.
+                    min = DateTime.FromOADate(ri.MinValue).ToString("yyyy-M-d HH:mm:ss");
+                    max = DateTime.FromOADate(ri.MaxValue).ToString("yyyy-M-d HH:mm:ss");
                 }
             }
             return new object[]

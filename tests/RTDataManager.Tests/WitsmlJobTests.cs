@@ -36,7 +36,8 @@ namespace RTDataManager.Tests
         [Fact]
         public void AttachWitsmlStoreListsWellsLogsAndReceivesCheckedCurves()
         {
-            string store = Folders.Store();
+            string timeRows = "2026-12-14T12:30:00,1000,5|2026-12-14T13:30:10,1010,6";
+            string store = Folders.Store(timeRows: timeRows);
             TGSProject project = new TGSProject(Folders.Temp());
             List<string> selected = new List<string>();
             Func<bool> result;
@@ -55,6 +56,7 @@ namespace RTDataManager.Tests
                 Assert.Equal(new[] { "m", "m/h", "kN" }, drilling.Nodes.Select(n => n.GetValue("col_unitRt")));
                 Assert.Equal("1000", drilling.GetValue("col_strat") ?? drilling.Nodes[0].GetValue("col_strat"));
                 Assert.False(tree.Nodes[0].Nodes[1].Checked);
+                Assert.Equal(new object[] { "2026-12-14 12:30:00", "2026-12-14 13:30:10" }, new[] { "col_strat", "col_end" }.Select(c => tree.Nodes[0].Nodes[1].GetValue(c)));
                 Sessions.Control<SimpleButton>(dlg, "btnOK").PerformClick();
             });
             Assert.True(result());
@@ -62,7 +64,7 @@ namespace RTDataManager.Tests
             Assert.Contains("Drilling.ROP", selected);
             Assert.Contains("Survey.incl", selected);
             Assert.DoesNotContain("Drilling.DEPT", selected);
-            Folders.WriteLogs(store, "1000,10,50|1002,12,52|1004,14,54", "1,1000,5");
+            Folders.WriteLogs(store, "1000,10,50|1002,12,52|1004,14,54", timeRows);
             TGSColumnIndex rop = new TGSColumnIndex { WellName = "J2", TableName = "Drilling", Name = "ROP" };
             Ui.Wait(() => RTManager.Instance.GetDynamicDataTable(rop)?.Rows.Count == 3);
         }
