@@ -177,17 +177,19 @@ namespace RTDataContract.Witsml
         }
 
         /// <summary>
-        /// Index range, and the sample interval taken from the spacing of the first two rows.
+        /// Index range, and the sample interval: the spacing of the first two rows for a depth
+        /// index, and 1, the step of the WITS0 layout's resampled records, for a date index or a
+        /// log with fewer than two rows.
         /// </summary>
         private static void SetRange(WitsRecordInfo info, List<double> index)
         {
+            info.Resample.SampleInterval = index.Count > 1 && info.LogIndexType?.Contains("date") != true ? Math.Abs(index[1] - index[0]) : 1;
             if (index.Count == 0)
             {
                 return;
             }
             info.MinValue = index.Min();
             info.MaxValue = index.Max();
-            info.Resample.SampleInterval = index.Count > 1 ? Math.Abs(index[1] - index[0]) : 0;
         }
 
         private IEnumerable<XElement> Logs(string uidWell, string uidWellbore)

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using RTDataContract.Config;
 using RTDataContract.Contract;
+using RTDataContract.Witsml;
 using TGS.DataInterface.DataModel;
 using TGS.DataInterface.DataModel.Entity;
 using TGSProjectManage;
@@ -202,14 +203,17 @@ namespace RTDataManager.Tests
                 "<logCurveInfo><mnemonic>TIME</mnemonic></logCurveInfo><logCurveInfo><mnemonic>FLOW</mnemonic></logCurveInfo><logData>" + mudRows + "</logData></log></logs>");
             logs("<data>2026-12-14T01:00:00,500</data><data>2026-12-14T01:00:10,501</data><data>2026-12-14T01:00:20,503</data>",
                 "<data>2026-12-14T01:00:00,30</data><data>2026-12-14T01:00:10,32</data><data>2026-12-14T01:00:20,36</data>");
-            WitsRecordInfo mud = new WitsRecordInfo { Name = "Mud", MainField = "TIME", DynamicField = "TIME", DepthTable = "Time", IsNeedReceive = true };
-            mud.Fields.Add(new FieldInfo { Name = "TIME", SourceName = "TIME", IsNeedReceive = true });
-            mud.Fields.Add(new FieldInfo { Name = "FLOW", SourceName = "FLOW", RelyField = "DEPTH", IsNeedReceive = true });
+            // The records come from the store client, as in the dialog, so the sample interval is the one it hands.
+            WitsmlObjWrapper client = WitsmlObjWrapper.CreateObjWrapper(WitsVersion.WITSML_VER_1_3);
+            client.ServiceWraper = new WitsmlServiceWrapper();
+            client.ServiceWraper.Init(store, "u", "p");
+            List<WitsRecordInfo> infos = client.GetLogInfos("W1", "B1", "");
+            infos.ForEach(r => { r.IsNeedReceive = true; r.Fields.ForEach(f => f.IsNeedReceive = true); });
+            WitsRecordInfo time = infos[0];
+            WitsRecordInfo mud = infos[1];
+            mud.DepthTable = "Time";
+            mud["FLOW"].RelyField = "DEPTH";
             mud.Resample.SampleFields.Add("FLOW");
-            mud.Resample.SampleInterval = 1;
-            WitsRecordInfo time = new WitsRecordInfo { Name = "Time", MainField = "TIME", DynamicField = "TIME", IsNeedReceive = true };
-            time.Fields.Add(new FieldInfo { Name = "TIME", SourceName = "TIME", IsNeedReceive = true });
-            time.Fields.Add(new FieldInfo { Name = "DEPTH", SourceName = "DEPTH", IsNeedReceive = true });
             ConnectParams p = new ConnectParams { Version = WitsVersion.WITSML_VER_1_3, WellCode = "J13b", WellName = "J13b" };
             p.WitsmlInfo = new WitsmlParams { ServiceUrl = store, UidWell = "W1", UidWellBore = "B1" };
             p.WitsmlInfo.SelectedInfos.Infos.AddRange(new[] { mud, time });
