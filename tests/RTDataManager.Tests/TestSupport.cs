@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -9,6 +10,7 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
+using RTDataManager.Worker;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -33,6 +35,19 @@ namespace RTDataManager.Tests
             {
                 setup.ApplicationBase += "/";
             }
+            // Under Mono, unloading this AppDomain waits until its thread-pool jobs end, and a worker in a remoting call
+            // can swallow the abort and loop on, so the runner hung after the last test: every worker is stopped first.
+            AppDomain.CurrentDomain.DomainUnload += (s, e) =>
+            {
+                foreach (SubscribeWorker w in Priv.Get<ConcurrentDictionary<string, SubscribeWorker>>(RTManager.Instance, "workers").Values)
+                {
+                    w.Stop();
+                }
+                foreach (ResaveStaticDataWorker w in Priv.Get<Dictionary<string, ResaveStaticDataWorker>>(RTManager.Instance, "_connResave").Values)
+                {
+                    w.Stop();
+                }
+            };
             ManualResetEvent ready = new ManualResetEvent(false);
             Control marshal = null;
             Thread t = new Thread(() =>
