@@ -85,7 +85,7 @@ namespace RTDataManager.Tests
             // Sent right after the shared poll, so the late subscriber catches up past it.
             Wits0.Send(port, Wits0.Frame(708, 1030, 713, 5, 715, 102), Wits0.Frame(708, 1060, 713, 6, 715, 103));
             object id2 = RTManager.Instance.SubscribeRTTrajectory(key, collect(late));
-            Ui.Wait(() => first.Contains(1060));
+            Ui.Wait(() => first.Contains(1060) && late.Contains(1060));
             RTManager.Instance.RemoveSubscribe(key, id1);
             RTManager.Instance.RemoveSubscribe(key, id2);
             Wits0.Send(port, Wits0.Frame(708, 1090, 713, 7, 715, 104));
