@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Security.Cryptography;
+using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
 
@@ -135,7 +137,8 @@ namespace RTDataManager.UI
     }
 
     /// <summary>
-    /// Each property is written as an XML attribute of a Record element, the password included.
+    /// Each property is written as an XML attribute of a Record element; the password only
+    /// protected for the current user.
     /// </summary>
     public class RtDataRecord
     {
@@ -146,8 +149,33 @@ namespace RTDataManager.UI
         public string ServiceUrl { get; set; }
         [XmlAttribute]
         public string User { get; set; }
-        [XmlAttribute]
+        [XmlIgnore]
         public string Password { get; set; }
+
+        /// <summary>
+        /// The Password attribute: the password encrypted for the current user (DPAPI) in Base64. A
+        /// value that does not decrypt is a password saved in clear text before, and is read as it is.
+        /// </summary>
+        [XmlAttribute("Password")]
+        public string ProtectedPassword
+        {
+            get
+            {
+                return string.IsNullOrEmpty(Password) ? Password
+                    : Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(Password), null, DataProtectionScope.CurrentUser));
+            }
+            set
+            {
+                try
+                {
+                    Password = Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(value), null, DataProtectionScope.CurrentUser));
+                }
+                catch (Exception e) when (e is FormatException || e is CryptographicException)
+                {
+                    Password = value;
+                }
+            }
+        }
 
         public RtDataRecord()
         {

@@ -94,7 +94,9 @@ namespace RTDataManager.Tests
             AttachRTDataDialog dlg = Login(project, "J3a", store, user, "secret", out first);
             Ui.Run(() => Sessions.Control<SimpleButton>(dlg, "btnCancel").PerformClick());
             Assert.False(first());
-            Assert.Contains(user, Ui.Run(() => File.ReadAllText(RtDataRecordConfig.CONFIG_PATH)));
+            string saved = Ui.Run(() => File.ReadAllText(RtDataRecordConfig.CONFIG_PATH));
+            Assert.Contains(user, saved);
+            Assert.DoesNotContain("secret", saved);
 
             dlg = Sessions.Open(project, "J3b", new List<string>(), out second);
             Ui.Run(() =>
