@@ -5,6 +5,7 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
+using TGS.Utility;
 
 namespace RTDataManager.UI
 {
@@ -96,7 +97,11 @@ namespace RTDataManager.UI
             // Records with a null or empty ServiceUrl are dropped permanently from this in-memory
             // list before writing.
             ImportFilters.RemoveAll(d => string.IsNullOrEmpty(d.ServiceUrl));
-            SaveConfigFile(this, RtDataRecordConfig.CONFIG_PATH);
+            // A file that cannot be written is reported, not passed over.
+            if (!SaveConfigFile(this, RtDataRecordConfig.CONFIG_PATH))
+            {
+                LogHelper.Instance.Error("保存实时数据登录记录失败！" + RtDataRecordConfig.CONFIG_PATH);
+            }
         }
 
 
