@@ -984,6 +984,12 @@ namespace RTDataManager
             // resave worker is started or marked Modified.
             bool connectServer = XtraMessageBox.Show(string.Format("将重新获取井{0}下所有实时曲线数据，\r\n同意请点击“确定”，不同意请点击“取消”", args.WellName), "提示", MessageBoxButtons.OKCancel) == DialogResult.OK;
             string sessionID = frmServer.Connect(args, projPath, connectServer);
+            // A failed connect is reported before anything is cached or announced under its id.
+            if (string.IsNullOrEmpty(sessionID))
+            {
+                MessageBox.Show("无法连接至WITS0数据服务");
+                return false;
+            }
 
             // The session may already be cached from an earlier connect. In that case only the
             // parameters are replaced. When a reload was requested, its resave worker is marked
@@ -1007,15 +1013,7 @@ namespace RTDataManager
                 }
             }
 
-            // The connect event fires before the empty-session check, so listeners can receive an
-            // empty or null session id. Any cache entry added above under that id stays in place
-            // after the method returns false.
             ServerConnectEvent?.Invoke(sessionID);
-            if (string.IsNullOrEmpty(sessionID))
-            {
-                MessageBox.Show("无法连接至WITS0数据服务");
-                return false;
-            }
 
             // Only the first connection of each well is remembered for restoring links. Version
             // 141 links are never remembered, and later connects for the same well do not replace
@@ -1054,6 +1052,11 @@ namespace RTDataManager
             // 获取连接参数
             ConnectParams args = ConnectParams.GetConnectParams(projPath, connectParamsGuid);
             string sessionID = frmServer.Connect(args, projPath, connectServer);
+            if (string.IsNullOrEmpty(sessionID))
+            {
+                MessageBox.Show("无法连接至WITS0数据服务");
+                return false;
+            }
 
             // Same caching rules as the other AutoConnect overload, except that the caller decides
             // whether to reload instead of being asked through a dialog.
@@ -1077,11 +1080,6 @@ namespace RTDataManager
             }
 
             ServerConnectEvent?.Invoke(sessionID);
-            if (string.IsNullOrEmpty(sessionID))
-            {
-                MessageBox.Show("无法连接至WITS0数据服务");
-                return false;
-            }
 
             if (args.Version != WitsVersion.Version_141 && !_autoConnectInfos.ContainsKey(args.WellCode))
             {

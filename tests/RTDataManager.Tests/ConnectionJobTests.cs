@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using DevExpress.XtraTreeList;
 using RTDataContract.Config;
@@ -45,6 +46,26 @@ namespace RTDataManager.Tests
             Sessions.Connect(() => Assert.True(RTManager.Instance.AutoConnect(project, guid, true)));
             Wits0.Send(port, Wits0.Frame(110, 1000, 113, 10), Wits0.Frame(110, 1001, 113, 11));
             Ui.Wait(() => project.getWellDataCurve("J6b", "TGS_T_C_Curves").getCurve("ROPA")?.getData(0)?.Length == 2);
+        }
+
+        [Fact]
+        public void FailedAutoConnectKeepsAndAnnouncesNoSession()
+        {
+            TGSProject project = new TGSProject(Folders.Temp());
+            ConnectParams p = Sessions.Wits0("J6c", Wits0.FreePort());
+            p.Wits0Info.IsServerMode = false;
+            string guid = Sessions.Save(project, p);
+            List<string> announced = new List<string>();
+            ServerConnect handler = s => announced.Add(s);
+            RTManager.Instance.ServerConnectEvent += handler;
+            Func<bool> result = Ui.Begin(() => RTManager.Instance.AutoConnect(project, guid, true));
+            Form box = null;
+            Ui.Wait(() => (box = Ui.Run(() => Application.OpenForms.OfType<Form>().FirstOrDefault(f => f.Modal))) != null);
+            Ui.Run(() => box.DialogResult = DialogResult.OK);
+            Assert.False(result());
+            RTManager.Instance.ServerConnectEvent -= handler;
+            Assert.Empty(announced);
+            Assert.Empty(RTManager.Instance.GetAllTablesByWell("J6c"));
         }
 
         [Fact]
