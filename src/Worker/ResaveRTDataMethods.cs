@@ -43,9 +43,10 @@ namespace RTDataManager.Worker
 			SurveyCalcManager.Instance().CurrentCaculator = SurveyCalcManager.Instance().Caculators[0];
 			double value = -1.0;
 			// A record seen for the first time starts at cursor -1, so every depth read from the
-			// data counts as new.
+			// data counts as new, depth 0 included.
 			if (!info.LastCursor.TryGetValue(info.RecordInfo.Name, out value))
 			{
+				value = -1.0;
 				info.LastCursor.Add(info.RecordInfo.Name, value);
 			}
 			double num;

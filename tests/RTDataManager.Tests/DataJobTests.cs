@@ -174,20 +174,20 @@ namespace RTDataManager.Tests
             p.SurveyHeaderId = "SH13";
             Sessions.Connect(project, p);
 
-            Wits0.Send(port, Wits0.Frame(708, 500, 713, 0, 715, 30), Wits0.Frame(708, 530, 713, 3, 715, 30));
+            Wits0.Send(port, Wits0.Frame(708, 0, 713, 0, 715, 30), Wits0.Frame(708, 30, 713, 3, 715, 30));
             Ui.Wait(() => project.getEntityList<SurveyStation>().Count == 2);
-            Wits0.Send(port, Wits0.Frame(708, 530, 713, 3, 715, 30), Wits0.Frame(708, 560, 713, 6, 715, 30));
+            Wits0.Send(port, Wits0.Frame(708, 30, 713, 3, 715, 30), Wits0.Frame(708, 60, 713, 6, 715, 30));
             Ui.Wait(() => project.getEntityList<SurveyStation>().Count == 3);
 
             List<SurveyStation> stations = new TGSProject(project.getProjectPath()).getEntityList<SurveyStation>().OrderBy(s => s.MD).ToList();
-            Assert.Equal(new[] { 500.0, 530, 560 }, stations.Select(s => s.MD));
+            Assert.Equal(new[] { 0.0, 30, 60 }, stations.Select(s => s.MD));
             Assert.Equal(new[] { 1, 0, 0 }, stations.Select(s => s.station_type));
-            Assert.Equal(500, stations[0].TVD, 6);
+            Assert.Equal(0, stations[0].TVD, 6);
             // Minimum curvature from 0 to 3 degrees over 30 m along azimuth 30.
             double dl = 3 * Math.PI / 180;
             double step = 15 * Math.Sin(dl) * (2 / dl * Math.Tan(dl / 2));
             Assert.Equal(step * Math.Cos(Math.PI / 6), stations[1].NS, 6);
-            Assert.Equal(500 + 15 * (1 + Math.Cos(dl)) * (2 / dl * Math.Tan(dl / 2)), stations[1].TVD, 6);
+            Assert.Equal(15 * (1 + Math.Cos(dl)) * (2 / dl * Math.Tan(dl / 2)), stations[1].TVD, 6);
             Assert.Equal(3, stations[2].DLS, 6);
         }
 
