@@ -235,12 +235,13 @@ namespace RTDataManager.Worker
 			{
 				return false;
 			}
-			Dictionary<string, double[]> dictionary = new Dictionary<string, double[]>();
 			foreach (string sampleField in info.RecordInfo.Resample.SampleFields)
 			{
 				FieldInfo fieldInfo = info.RecordInfo[sampleField];
 				if (fieldInfo != null && fieldInfo.IsNeedReceive)
 				{
+					// Each field reads its own batch from its own cursor, so column values are cached per field.
+					Dictionary<string, double[]> dictionary = new Dictionary<string, double[]>();
 					string relyField = fieldInfo.RelyField;
 					TGSColumnIndex timeField2 = MakeColIndex(info.WellCode, info.RecordInfo.Name, relyField);
 					double value = 0.0;

@@ -6,6 +6,7 @@ using System.Linq;
 using RTDataContract.Config;
 using RTDataContract.Contract;
 using RTDataContract.Witsml;
+using RTDataManager.Worker;
 using TGS.DataInterface.DataModel;
 using TGS.DataInterface.DataModel.Entity;
 using TGSProjectManage;
@@ -189,6 +190,31 @@ namespace RTDataManager.Tests
             Assert.Equal(step * Math.Cos(Math.PI / 6), stations[1].NS, 6);
             Assert.Equal(15 * (1 + Math.Cos(dl)) * (2 / dl * Math.Tan(dl / 2)), stations[1].TVD, 6);
             Assert.Equal(3, stations[2].DLS, 6);
+        }
+
+        [Fact]
+        public void EachSampleFieldIsResampledFromItsOwnCursor()
+        {
+            TGSProject project = new TGSProject(Folders.Temp());
+            int port;
+            string session = Wits0Session(project, "J14", out port);
+            Wits0.Send(port, Enumerable.Range(0, 5).Select(i => Wits0.Frame(110, 1000 + i, 113, 10 + i, 117, 50 + i)).ToArray());
+            Ui.Wait(() => RTManager.Instance.GetDynamicDataTable(Col("J14", "WITS01", "WOBA"))?.Rows.Count == 5);
+            ICurveList curves = project.getWellDataCurve("J14", "TGS_T_C_Curves");
+            foreach (string name in new[] { "ROPA", "WOBA" })
+            {
+                ICurve curve = curves.newCurve();
+                curve.setCurveName(name);
+                curve.setInterval(1);
+                curves.setCurveData(curve, true);
+            }
+            // ROPA was re-saved up to 1002 before; WOBA, newly sampled, starts from the beginning.
+            ResaveInfo info = new ResaveInfo { SessionID = session, WellCode = "J14", Version = WitsVersion.WITS0, Project = project, TargetTable = "TGS_T_C_Curves",
+                RecordInfo = RTManager.Instance.GetRecordInfo(session, "WITS01"), LastCursor = new Dictionary<string, double> { { "ROPA", 1002 } } };
+
+            Assert.True(ResaveRTDataMethods.ResampleTimeLog(info));
+            Assert.Equal(new[] { 50.0, 51, 52, 53, 54 }, curves.getCurve("WOBA").getData(0));
+            Assert.Equal(1004, info.LastCursor["WOBA"]);
         }
 
         [Fact]
