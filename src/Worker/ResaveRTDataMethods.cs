@@ -339,12 +339,14 @@ namespace RTDataManager.Worker
 							if (iCurve != null)
 							{
 								iCurve.setWellName(info.WellCode);
+								info.Project.OnCurveChangedEvent(iCurve.copy());
 								info.LastCursor[sampleField] = value;
 							}
 						}
 					}
 				}
 			}
+			info.Project.saveWellDataCurve(info.WellCode, info.TargetTable, false);
 			return true;
 		}
 

@@ -243,10 +243,22 @@ namespace RTDataManager.Tests
             ConnectParams p = new ConnectParams { Version = WitsVersion.WITSML_VER_1_3, WellCode = "J13b", WellName = "J13b" };
             p.WitsmlInfo = new WitsmlParams { ServiceUrl = store, UidWell = "W1", UidWellBore = "B1" };
             p.WitsmlInfo.SelectedInfos.Infos.AddRange(new[] { mud, time });
+            // The host stand-in logs each curve it is told has changed.
+            StringWriter log = new StringWriter();
+            TextWriter stderr = Console.Error, logged = TextWriter.Synchronized(log);
+            Console.SetError(logged);
             Sessions.Connect(project, p);
             ICurveList curves = project.getWellDataCurve("J13b", "TGS_T_C_Curves");
 
-            Ui.Wait(() => curves.getCurve("FLOW")?.getData(0)?.Length == 4);
+            try
+            {
+                Ui.Wait(() => curves.getCurve("FLOW")?.getData(0)?.Length == 4);
+                Ui.Wait(() => { lock (logged) { return log.ToString().Contains("curve changed: FLOW"); } });
+            }
+            finally
+            {
+                Console.SetError(stderr);
+            }
             Assert.Equal(new[] { 30.0, 32, 34, 36 }, curves.getCurve("FLOW").getData(0));
 
             logs("<data>2026-12-14T01:00:00,500</data><data>2026-12-14T01:00:10,501</data><data>2026-12-14T01:00:20,503</data><data>2026-12-14T01:00:30,505</data>",
