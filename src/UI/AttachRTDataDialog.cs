@@ -1204,13 +1204,13 @@ namespace RTDataManager.UI
                         XtraMessageBox.Show(string.Format("表[{0}]没有勾选任何曲线", info.Name), @"提示", MessageBoxButtons.OK);
                         return false;
                     }
-                    if (reiveFiels.All(d => d.SourceName != info.MainField))
+                    if (reiveFiels.All(d => d.Name != info.MainField))
                     {
                         XtraMessageBox.Show(string.Format("表[{0}]没有勾选主字段[{1}]", info.Name, info.MainField), @"提示",
                             MessageBoxButtons.OK);
                         return false;
                     }
-                    if (reiveFiels.All(d => d.SourceName == info.MainField))
+                    if (reiveFiels.All(d => d.Name == info.MainField))
                     {
                         XtraMessageBox.Show(string.Format("表[{0}]只勾选了主字段[{1}]", info.Name, info.MainField), @"提示",
                             MessageBoxButtons.OK);

@@ -196,6 +196,11 @@ namespace RTDataManager.Tests
                 { Records(false, false, false, false), "请勾选曲线表及对应的曲线" },
                 { Records(true, true, true, false, "D", true, "dept"), "" },
             };
+            // A trajectory whose md field the user renamed: its main field follows the name.
+            WitsRecordInfos renamed = Records(true, true, true, false);
+            renamed.Infos[0].DataType = RTDataType.Well;
+            renamed.Infos[0].Fields[0].Name = "MD";
+            cases.Add(renamed, "");
             Ui.TakeMessages();
             foreach (KeyValuePair<WitsRecordInfos, string> c in cases)
             {
