@@ -701,8 +701,8 @@ namespace RTDataManager
         /// <param name="sessionID">会话session</param>
         private void AddRTCurve(ConnectParams args, TGSProject project, string sessionID)
         {
-            // Version 140 has no case here, so attaching a 140 link registers no resample curves.
-            // Version 141 is handled here, although the attach switch does not route it.
+            // Every version that the attach routes is handled here. Version 141 is handled too,
+            // although the attach switch does not route it.
             switch (args.Version)
             {
                 case WitsVersion.Version_0:
@@ -712,6 +712,7 @@ namespace RTDataManager
                     AddResaveDepthCurve(args.WellCode, args.WitsmlInfo.SelectedInfos, project, sessionID, args.Version);
                     break;
                 case WitsVersion.Version_131:
+                case WitsVersion.Version_140:
                     AddResaveDepthCurve(args.WellCode, args.WitsmlInfo.SelectedInfos, project, sessionID, args.Version);
                     break;
                 case WitsVersion.Version_141:

@@ -124,15 +124,18 @@ namespace RTDataManager.Tests
             {
                 time.Fields.Add(new FieldInfo { Name = m, SourceName = m, IsNeedReceive = true });
             }
-            ConnectParams p = new ConnectParams { Version = WitsVersion.WITSML_VER_1_3, WellCode = "J7", WellName = "J7" };
+            time["ROP"].RelyField = "DEPT";
+            time.Resample.SampleFields.Add("ROP");
+            ConnectParams p = new ConnectParams { Version = WitsVersion.Version_140, WellCode = "J7", WellName = "J7" };
             p.WitsmlInfo = new WitsmlParams { ServiceUrl = store, UidWell = "W1", UidWellBore = "B1" };
             p.WitsmlInfo.SelectedInfos.Infos.Add(time);
-            ImportRtDataInfo info = new ImportRtDataInfo { ConnectParams = p };
+            ImportRtDataInfo info = new ImportRtDataInfo { ConnectParams = p, IsResample = true };
             List<string> selected = new List<string>();
 
             Assert.True(RTManager.Instance.ImportCurve(project, info, (k, r, g, f) => selected.Add(((SubscribeFieldKey)k).RTCurve), project.GetTemplateManager()));
 
             Assert.Equal(new[] { "DEPT", "ROP" }, selected);
+            Assert.NotNull(project.getWellDataCurve("J7", "TGS_T_C_Curves").getCurve("ROP"));
             WitsRecordInfo saved = ConnectParams.GetConnectParams(project.getProjectPath(), info.TabConnectParamsGuid).WitsmlInfo.SelectedInfos.Infos[0];
             Assert.Equal(1, saved.MinValue);
             Assert.Equal(3, saved.MaxValue);
