@@ -153,9 +153,9 @@ namespace RTDataManager.Worker
             {
                 for (int index = 0; index < this.subWorkers.Count; index++)
                 {
-                    // Reference comparison on object: a boxed Guid only matches the very instance
-                    // AddInvoker returned, not an equal Guid.
-                    if (this.subWorkers[index].ID == id)
+                    // Compared by value, so an equal Guid matches as well as the instance
+                    // AddInvoker returned.
+                    if (Equals(this.subWorkers[index].ID, id))
                     {
                         this.subWorkers[index].Stop();
                         this.subWorkers.RemoveAt(index);
@@ -198,7 +198,7 @@ namespace RTDataManager.Worker
         /// </summary>
         internal SubSyncWorker()
         {
-            // Boxed Guid; RemoveInvoker compares it by reference.
+            // Boxed Guid; RemoveInvoker compares it by value.
             this.ID = System.Guid.NewGuid();
         }
 

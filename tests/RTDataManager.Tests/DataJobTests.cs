@@ -58,7 +58,8 @@ namespace RTDataManager.Tests
 
             Assert.Equal(new[] { 10.0, 12, 14, 16, 18 }, first.OrderBy(p => p.Key).Select(p => p.Value));
             Assert.Equal(first, late);
-            RTManager.Instance.RemoveSubscribe(key, id1);
+            // A caller may hand back an equal Guid rather than the returned instance.
+            RTManager.Instance.RemoveSubscribe(key, (Guid)id1);
             RTManager.Instance.RemoveSubscribe(key, id2);
             Wits0.Send(port, Wits0.Frame(110, 1006, 113, 22));
             System.Threading.Thread.Sleep(4000);
