@@ -259,6 +259,7 @@ namespace RTDataManager.Worker
             RTCurveData data = new RTCurveData();
             data.StartDepth = datas[0].StartDepth;
             data.EndDepth = datas[datas.Count - 1].EndDepth;
+            data.Interval = datas[0].Interval;
             int onePtNums = 1;
             int len;
             // Values per sample is the product of every dimension after the first, taken from the

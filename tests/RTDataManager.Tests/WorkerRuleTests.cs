@@ -91,6 +91,7 @@ namespace RTDataManager.Tests
             Assert.Equal(new[] { 1.0, 2, 3, 4, 5, 6 }, joined.Values);
             Assert.Equal(new[] { 6, 1 }, joined.Dims);
             Assert.Equal(5, joined.EndDepth);
+            Assert.Equal(1, joined.Interval);
 
             object sub = SubWorker("SubscribeRTCurveWorker", "SubSyncRTCurveWorker", new SubscribeFieldKey(WitsVersion.WITS0, "s", "w"));
             RTCurveData trimmed = (RTCurveData)Priv.Call(sub, "CheckFirstData", Packet(0, 1, 2, 3, 4, 5), 2.0);
