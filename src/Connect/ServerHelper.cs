@@ -32,11 +32,17 @@ namespace RTDataManager.Connect
 
             foreach (Process process in processes)
             {
-                // Reading MainModule can throw for processes of another bitness or with restricted
-                // access.
-                if (string.Compare(process.MainModule.FileName, GetServerExePath(), true) == 0)
+                // Reading MainModule throws for processes of another bitness or with restricted
+                // access; such a process is not this module's receiver.
+                try
                 {
-                    return true;
+                    if (string.Compare(process.MainModule.FileName, GetServerExePath(), true) == 0)
+                    {
+                        return true;
+                    }
+                }
+                catch (Exception)
+                {
                 }
             }
             return false;
