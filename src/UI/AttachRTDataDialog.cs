@@ -687,11 +687,12 @@ namespace RTDataManager.UI
                     if (e.Column == col_coefficient)
                     {
                         var fData = GetFieldNodeInfo(e.Node);
-                        if (fData != null)
+                        double coefficient;
+                        // Text that is not a number keeps the previous coefficient; the zero-length
+                        // branch below falls back to 0 instead.
+                        if (fData != null && double.TryParse(e.Value.ToString(), out coefficient))
                         {
-                            // double.Parse throws on text that is not a number; the zero-length
-                            // branch below uses TryParse and falls back to 0 instead.
-                            fData.Coefficient = double.Parse(e.Value.ToString());
+                            fData.Coefficient = coefficient;
                         }
                     }
                     // This is a separate if, not an else-if, so a coefficient edit also falls
