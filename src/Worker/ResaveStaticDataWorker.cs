@@ -85,7 +85,7 @@ namespace RTDataManager.Worker
                         Thread.Sleep(Interval);
                     }
                 }
-            }, _cts.Token);
+            });
         }
 
         public void Stop()

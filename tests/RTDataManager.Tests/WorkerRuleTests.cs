@@ -118,6 +118,14 @@ namespace RTDataManager.Tests
             }
         }
 
+        [Fact]
+        public void ResaveWorkerStopsRightAfterStart()
+        {
+            ResaveStaticDataWorker resave = new ResaveStaticDataWorker("none", new TGSProjectManage.TGSProject(Folders.Temp()));
+            resave.Start();
+            resave.Stop();
+        }
+
         public static bool Handler(ResaveInfo info)
         {
             return info.TargetTable == "T2";
