@@ -24,6 +24,8 @@ namespace RTDataManager.Tests
             Assert.Equal("地址格式错误！", rule.ErrorText);
             Assert.False(rule.Validate(null, "tcp:/"));
             Assert.Equal("地址格式错误！", rule.ErrorText);
+            Assert.False(rule.Validate(null, "127.0.0.1:17401/x"));
+            Assert.Equal("地址格式错误！", rule.ErrorText);
             Assert.False(rule.Validate(null, "tcp://127.0.0.1:17401"));
             Assert.Equal("IP格式错误！", rule.ErrorText);
             Assert.False(rule.Validate(null, "300.1.1.1:80"));
