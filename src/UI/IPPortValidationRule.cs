@@ -44,8 +44,8 @@ namespace RTDataManager.UI
                 return false;
             }
             int port;
-            // Any integer passes, including 0, negatives and values above 65535.
-            if (!int.TryParse(str.Substring(length + 1), out port))
+            // A port must be a number from 1 to 65535.
+            if (!int.TryParse(str.Substring(length + 1), out port) || port <= IPEndPoint.MinPort || port > IPEndPoint.MaxPort)
             {
                 this.ErrorText = "端口格式错误！";
                 return false;
