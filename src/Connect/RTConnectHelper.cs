@@ -32,11 +32,10 @@ namespace RTDataManager.Connect
         /// <returns></returns>
         public static bool Reset()
         {
-            // Throws a NullReferenceException if Instance has never been read, because _instance
-            // is still null.
+            // Goes through Instance, so a reset before its first use creates the client first.
             lock (_lockObject)
             {
-                return _instance.Reset();
+                return Instance.Reset();
             }
         }
 
