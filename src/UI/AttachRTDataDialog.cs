@@ -1294,9 +1294,9 @@ namespace RTDataManager.UI
         private void Login(bool prompt = true)
         {
             // _isLogin is toggled, so the same button logs in when disconnected and disconnects
-            // when logged in; a failed connect always leaves it false.
+            // when logged in, without connecting again; a failed connect always leaves it false.
             _isLogin = !_isLogin;
-            if (!ConnectService(prompt))
+            if (_isLogin && !ConnectService(prompt))
             {
                 _isLogin = false;
             }
