@@ -499,19 +499,27 @@ namespace RTDataManager.UI
             {
                 return;
             }
-            // Choosing a rely field also checks the field with that source in the same record, so
-            // the dependency is received as well.
+            // Choosing a rely field also checks the field of that name in the record the choices
+            // come from (the depth table, or this record), so the dependency is received as well.
             SetRelyCheck(GetTrimStr(e.NewValue), node);
         }
 
         private void SetRelyCheck(String relyName, TreeListNode fNode)
         {
-            foreach (TreeListNode node in fNode.ParentNode.Nodes)
+            var rNode = GetRecordNode(fNode);
+            foreach (TreeListNode node in curveTree.Nodes)
+            {
+                if (node.Tag == repositoryComboRely.Tag)
+                {
+                    rNode = node;
+                }
+            }
+            foreach (TreeListNode node in rNode.Nodes)
             {
                 var nData = GetFieldNodeInfo(node);
                 if (nData != null)
                 {
-                    if (nData.SourceName == relyName)
+                    if (nData.Name == relyName)
                     {
                         node.Checked = true;
                         nData.IsNeedReceive = true;
