@@ -15,7 +15,10 @@ namespace RTDataManager.Worker
     /// </summary>
     class SubscribeRTCurveWorker : SubscribeWorker
     {
-        internal Action<RTCurveData> invoker;
+        /// <summary>
+        /// An event, so sub-workers attaching and detaching at the same moment change it atomically.
+        /// </summary>
+        internal event Action<RTCurveData> invoker;
         internal SubscribeFieldKey Key { get { return this.key as SubscribeFieldKey; } }
 
         /// <summary>

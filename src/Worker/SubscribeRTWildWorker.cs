@@ -16,9 +16,10 @@ namespace RTDataManager.Worker
     public class SubscribeRTWildWorker : SubscribeWorker
     {
         /// <summary>
-        /// Item2 is the cursor after this table; sub-workers use it to skip or trim overlap.
+        /// Item2 is the cursor after this table; sub-workers use it to skip or trim overlap. An
+        /// event, so sub-workers attaching and detaching at the same moment change it atomically.
         /// </summary>
-        internal Action<Tuple<DataTable, double>> invoker;
+        internal event Action<Tuple<DataTable, double>> invoker;
         internal SubscribeRecordKey Key { get { return this.key; } }
 
         /// <summary>
