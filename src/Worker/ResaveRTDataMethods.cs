@@ -41,95 +41,95 @@ namespace RTDataManager.Worker
 		public static bool ResampleTimeTrajectory(ResaveInfo info)
 		{
 			SurveyCalcManager.Instance().CurrentCaculator = SurveyCalcManager.Instance().Caculators[0];
-			double value = -1.0;
+			double cursor = -1.0;
 			// A record seen for the first time starts at cursor -1, so every depth read from the
 			// data counts as new, depth 0 included.
-			if (!info.LastCursor.TryGetValue(info.RecordInfo.Name, out value))
+			if (!info.LastCursor.TryGetValue(info.RecordInfo.Name, out cursor))
 			{
-				value = -1.0;
-				info.LastCursor.Add(info.RecordInfo.Name, value);
+				cursor = -1.0;
+				info.LastCursor.Add(info.RecordInfo.Name, cursor);
 			}
-			double num;
-			DataTable wildData = RTConnectHelper.Instance.GetWildData(new RTDataContract.Contract.SubscribeRecordKey(info.Version, info.SessionID, info.WellCode, info.RecordInfo.Name, RTDataContract.Contract.RTDataType.WLogData), value, out num);
+			double endCursor;
+			DataTable wildData = RTConnectHelper.Instance.GetWildData(new RTDataContract.Contract.SubscribeRecordKey(info.Version, info.SessionID, info.WellCode, info.RecordInfo.Name, RTDataContract.Contract.RTDataType.WLogData), cursor, out endCursor);
 			// A cursor that did not move means nothing new has arrived. Returning false leaves the
 			// stored stations and the cursor unchanged.
-			if (Math.Abs(value - num) < 1E-06 || wildData == null || wildData.Rows.Count == 0)
+			if (Math.Abs(cursor - endCursor) < 1E-06 || wildData == null || wildData.Rows.Count == 0)
 			{
 				return false;
 			}
-			OSTProjectWrapper oSTProjectWrapper = new OSTProjectWrapper(info.Project);
-			DatumReferenceManager instance = DatumReferenceManager.Instance;
-			StdUnitConverter instance2 = StdUnitConverter.Instance();
-			string columnName = "md";
-			string columnName2 = "incl";
-			string columnName3 = "azi";
+			OSTProjectWrapper projectWrapper = new OSTProjectWrapper(info.Project);
+			DatumReferenceManager datumManager = DatumReferenceManager.Instance;
+			StdUnitConverter unitConverter = StdUnitConverter.Instance();
+			string mdColumn = "md";
+			string incColumn = "incl";
+			string aziColumn = "azi";
 			// WITS version V0 feeds name the depth, inclination and azimuth channels differently
 			// from later versions.
 			if (info.Version == RTDataContract.Contract.WitsVersion.V0)
 			{
-				columnName = "DMEA";
-				columnName2 = "SINC";
-				columnName3 = "SAZC";
+				mdColumn = "DMEA";
+				incColumn = "SINC";
+				aziColumn = "SAZC";
 			}
-			SurveyHeader surveyHeader = oSTProjectWrapper.GetSurveyHeader(info.SurveyHeaderId);
-			int ordinal = wildData.Columns.IndexOf(columnName);
-			int ordinal2 = wildData.Columns.IndexOf(columnName2);
-			int ordinal3 = wildData.Columns.IndexOf(columnName3);
-			List<SurveyStation> surveyStations = oSTProjectWrapper.GetSurveyStations(info.SurveyHeaderId);
-			List<PlanResult> data = FromSurveyStation(oSTProjectWrapper.GetAllTargets(), surveyStations, instance, instance2);
+			SurveyHeader surveyHeader = projectWrapper.GetSurveyHeader(info.SurveyHeaderId);
+			int mdIndex = wildData.Columns.IndexOf(mdColumn);
+			int incIndex = wildData.Columns.IndexOf(incColumn);
+			int aziIndex = wildData.Columns.IndexOf(aziColumn);
+			List<SurveyStation> surveyStations = projectWrapper.GetSurveyStations(info.SurveyHeaderId);
+			List<PlanResult> storedResults = FromSurveyStation(projectWrapper.GetAllTargets(), surveyStations, datumManager, unitConverter);
 			// The new readings are appended to the stations already computed, so the whole
 			// trajectory is recalculated from the stored survey each time.
-			IList<PlanResult> surveyResults = GetSurveyResults(GetRepeatData(wildData, ordinal, ref value), data, ordinal, ordinal2, ordinal3);
-			List<SurveyStation> list = new List<SurveyStation>();
+			IList<PlanResult> surveyResults = GetSurveyResults(GetRepeatData(wildData, mdIndex, ref cursor), storedResults, mdIndex, incIndex, aziIndex);
+			List<SurveyStation> stations = new List<SurveyStation>();
 			double ns = 0.0;
 			double ew = 0.0;
-			double ns2 = 0.0;
-			double ew2 = 0.0;
+			double dbNS = 0.0;
+			double dbEW = 0.0;
 			for (int i = 0; i < surveyResults.Count; i++)
 			{
 				PlanResult planResult = surveyResults[i];
 				SurveyStation surveyStation = new SurveyStation {
-					Build = instance2.ConvertToDBValByAlgoMeasure(instance2.Build, planResult.PlanBuild),
-					DLS = instance2.ConvertToDBValByAlgoMeasure(instance2.DogLeg, planResult.PlanDogleg),
-					turn_rate = instance2.ConvertToDBValByAlgoMeasure(instance2.Turn, planResult.PlanTurn),
-					Incl = instance2.ConvertToDBValByAlgoMeasure(instance2.INC, planResult.PlanINC),
-					MD = instance2.ConvertToDBValByAlgoMeasure(instance2.DEPTH, planResult.PlanMD),
-					GTF = instance2.ConvertToDBValByAlgoMeasure(instance2.TFace, planResult.PlanTFace),
-					TVD = instance2.ConvertToDBValByAlgoMeasure(instance2.TVD, planResult.PlanTVD),
+					Build = unitConverter.ConvertToDBValByAlgoMeasure(unitConverter.Build, planResult.PlanBuild),
+					DLS = unitConverter.ConvertToDBValByAlgoMeasure(unitConverter.DogLeg, planResult.PlanDogleg),
+					turn_rate = unitConverter.ConvertToDBValByAlgoMeasure(unitConverter.Turn, planResult.PlanTurn),
+					Incl = unitConverter.ConvertToDBValByAlgoMeasure(unitConverter.INC, planResult.PlanINC),
+					MD = unitConverter.ConvertToDBValByAlgoMeasure(unitConverter.DEPTH, planResult.PlanMD),
+					GTF = unitConverter.ConvertToDBValByAlgoMeasure(unitConverter.TFace, planResult.PlanTFace),
+					TVD = unitConverter.ConvertToDBValByAlgoMeasure(unitConverter.TVD, planResult.PlanTVD),
 					vertical_sect = planResult.PlanVSec,
 					station_type = ((i != 0) ? 0 : 1),
 					survey_header_id = surveyHeader.survey_header_id,
 					survey_id = Guid.NewGuid().ToString(),
 					plan_method = 30
 				};
-				double gridNorthDegree = instance2.ConvertToVisualMeasure(instance2.AZIM, planResult.PlanAZI);
-				surveyStation.Azim = instance.ValueToDb(DatumKind.Azimuth, gridNorthDegree);
-				double gridFaceDeg = instance2.ConvertToVisualMeasure(instance2.TFace, planResult.PlanTFace);
-				surveyStation.GTF = instance.ValueToDb(DatumKind.Face, gridFaceDeg);
+				double gridNorthDegree = unitConverter.ConvertToVisualMeasure(unitConverter.AZIM, planResult.PlanAZI);
+				surveyStation.Azim = datumManager.ValueToDb(DatumKind.Azimuth, gridNorthDegree);
+				double gridFaceDeg = unitConverter.ConvertToVisualMeasure(unitConverter.TFace, planResult.PlanTFace);
+				surveyStation.GTF = datumManager.ValueToDb(DatumKind.Face, gridFaceDeg);
 				// ns and ew are reused from one station to the next. Each call overwrites them, so
 				// no value carries over between stations.
 				DatumReferenceManager.Instance.GridNorthToTrueNorth(planResult.PlanNS, planResult.PlanEW, ref ns, ref ew);
 				DatumReferenceManager.Instance.CoordVisualOffset(ns, ew, ref ns, ref ew);
-				DatumReferenceManager.Instance.CoordDbOffset(ns, ew, ref ns2, ref ew2);
-				surveyStation.NS = ns2;
-				surveyStation.EW = ew2;
+				DatumReferenceManager.Instance.CoordDbOffset(ns, ew, ref dbNS, ref dbEW);
+				surveyStation.NS = dbNS;
+				surveyStation.EW = dbEW;
 				surveyStation.Tvdss = surveyStation.TVD * -1.0;
-				list.Add(surveyStation);
+				stations.Add(surveyStation);
 			}
 			// All stations under the header are deleted and then written again from the full
 			// recomputed list. This must run before addEntityList, or the stations would be stored
 			// twice.
-			oSTProjectWrapper.ProjectInstance().deleteEntity<SurveyStation>($"survey_header_id='{surveyHeader.survey_header_id}'");
-			info.Project.addEntityList(list);
-			oSTProjectWrapper.UpdateSurveyHeader(surveyHeader, list);
-			SurveyScenario actualSurveyScenario = oSTProjectWrapper.GetActualSurveyScenario(surveyHeader.wellbore_id);
-			oSTProjectWrapper.RebuildSurveyProgram(surveyHeader, actualSurveyScenario.def_survey_header_id);
-			oSTProjectWrapper.SaveActualDesignData(actualSurveyScenario.def_survey_header_id);
+			projectWrapper.ProjectInstance().deleteEntity<SurveyStation>($"survey_header_id='{surveyHeader.survey_header_id}'");
+			info.Project.addEntityList(stations);
+			projectWrapper.UpdateSurveyHeader(surveyHeader, stations);
+			SurveyScenario actualSurveyScenario = projectWrapper.GetActualSurveyScenario(surveyHeader.wellbore_id);
+			projectWrapper.RebuildSurveyProgram(surveyHeader, actualSurveyScenario.def_survey_header_id);
+			projectWrapper.SaveActualDesignData(actualSurveyScenario.def_survey_header_id);
 			EventHelper.Instance.Invoke(EventKeyDefine.PROCESS_RESAVE_SURVEYSTATION, surveyHeader.survey_header_id);
 			// The cursor is advanced only after everything has been saved. A failure earlier in
 			// the method therefore leaves it where it was, and the same data is read again next
 			// time.
-			info.LastCursor[info.RecordInfo.Name] = value;
+			info.LastCursor[info.RecordInfo.Name] = cursor;
 			return true;
 		}
 
@@ -142,23 +142,22 @@ namespace RTDataManager.Worker
 		private static DataTable GetRepeatData(DataTable dt, int mdIndex, ref double maxValue)
 		{
 			DataTable dataTable = dt.Clone();
-			List<double> list = new List<double>();
-			list.Add(maxValue);
-			List<double> list2 = list;
+			List<double> depths = new List<double>();
+			depths.Add(maxValue);
 			object[] values = new object[dt.Columns.Count];
 			for (int i = 0; i < dt.Rows.Count; i++)
 			{
-				double num = double.Parse(dt.Rows[i][mdIndex].ToString());
-				if (!list2.Any() || !(list2.Max() >= num))
+				double md = double.Parse(dt.Rows[i][mdIndex].ToString());
+				if (!depths.Any() || !(depths.Max() >= md))
 				{
 					dt.Rows[i].ItemArray.CopyTo(values, 0);
-					list2.Add(num);
+					depths.Add(md);
 					dataTable.Rows.Add(values);
 				}
 			}
-			if (list2.Any())
+			if (depths.Any())
 			{
-				maxValue = list2.Max();
+				maxValue = depths.Max();
 			}
 			return dataTable;
 		}
@@ -180,20 +179,20 @@ namespace RTDataManager.Worker
 		/// </summary>
 		public static PlanResult StationToIndexData(SurveyStation data, DatumReferenceManager datumManager, StdUnitConverter unitConverter)
 		{
-			double value = datumManager.AzimTureToGrid(data.Azim);
-			double value2 = datumManager.TfTureToGrid(data.GTF);
+			double gridAzim = datumManager.AzimTureToGrid(data.Azim);
+			double gridTFace = datumManager.TfTureToGrid(data.GTF);
 			double ns = unitConverter.ConvertToAlgoMeasure(unitConverter.NS, data.NS);
 			double ew = unitConverter.ConvertToAlgoMeasure(unitConverter.EW, data.EW);
 			datumManager.TrueNorthToGridNorth(ns, ew, ref ns, ref ew);
 			return new PlanResult {
-				PlanAZI = unitConverter.ConvertToAlgoMeasure(unitConverter.AZIM, value),
+				PlanAZI = unitConverter.ConvertToAlgoMeasure(unitConverter.AZIM, gridAzim),
 				PlanBuild = unitConverter.ConvertToAlgoMeasure(unitConverter.Build, data.Build),
 				PlanDogleg = unitConverter.ConvertToAlgoMeasure(unitConverter.DogLeg, data.DLS),
 				PlanTurn = unitConverter.ConvertToAlgoMeasure(unitConverter.Turn, data.turn_rate),
 				Flag = (short)data.plan_method,
 				PlanINC = unitConverter.ConvertToAlgoMeasure(unitConverter.INC, data.Incl),
 				PlanMD = unitConverter.ConvertToAlgoMeasure(unitConverter.DEPTH, data.MD),
-				PlanTFace = unitConverter.ConvertToAlgoMeasure(unitConverter.TFace, value2),
+				PlanTFace = unitConverter.ConvertToAlgoMeasure(unitConverter.TFace, gridTFace),
 				PlanTVD = unitConverter.ConvertToAlgoMeasure(unitConverter.TVD, data.TVD),
 				PlanNS = ns,
 				PlanEW = ew
@@ -208,14 +207,14 @@ namespace RTDataManager.Worker
 		{
 			for (int i = 0; i < dt.Rows.Count; i++)
 			{
-				double num = double.Parse(dt.Rows[i][mdIndex].ToString());
-				double num2 = double.Parse(dt.Rows[i][incIndex].ToString());
-				double num3 = double.Parse(dt.Rows[i][aziIndex].ToString());
-				num = DatumReferenceManager.Instance.ValueToDb(DatumKind.Depth, num);
-				num = StdUnitConverter.Instance().ConvertToAlgoValByDBValue(StdUnitConverter.Instance().DEPTH, num);
-				num2 = StdUnitConverter.Instance().ConvertToAlgoMeasure(StdUnitConverter.Instance().INC, num2);
-				num3 = DatumReferenceManager.Instance.AzimToAlgo(num3);
-				prs = (SurveyCalcManager.Instance().AddNewSurvey(prs, num, num2, num3, true) as List<PlanResult>);
+				double md = double.Parse(dt.Rows[i][mdIndex].ToString());
+				double inc = double.Parse(dt.Rows[i][incIndex].ToString());
+				double azi = double.Parse(dt.Rows[i][aziIndex].ToString());
+				md = DatumReferenceManager.Instance.ValueToDb(DatumKind.Depth, md);
+				md = StdUnitConverter.Instance().ConvertToAlgoValByDBValue(StdUnitConverter.Instance().DEPTH, md);
+				inc = StdUnitConverter.Instance().ConvertToAlgoMeasure(StdUnitConverter.Instance().INC, inc);
+				azi = DatumReferenceManager.Instance.AzimToAlgo(azi);
+				prs = (SurveyCalcManager.Instance().AddNewSurvey(prs, md, inc, azi, true) as List<PlanResult>);
 			}
 			return prs;
 		}
@@ -241,21 +240,21 @@ namespace RTDataManager.Worker
 				if (fieldInfo != null && fieldInfo.IsNeedReceive)
 				{
 					// Each field reads its own batch from its own cursor, so column values are cached per field.
-					Dictionary<string, double[]> dictionary = new Dictionary<string, double[]>();
+					Dictionary<string, double[]> colValues = new Dictionary<string, double[]>();
 					string relyField = fieldInfo.RelyField;
-					TGSColumnIndex timeField2 = MakeColIndex(info.WellCode, info.RecordInfo.Name, relyField);
-					double value = 0.0;
-					if (!info.LastCursor.TryGetValue(sampleField, out value))
+					TGSColumnIndex relyCol = MakeColIndex(info.WellCode, info.RecordInfo.Name, relyField);
+					double cursor = 0.0;
+					if (!info.LastCursor.TryGetValue(sampleField, out cursor))
 					{
-						info.LastCursor.Add(sampleField, value);
+						info.LastCursor.Add(sampleField, cursor);
 					}
-					TGSColumnIndex timeField3 = MakeColIndex(info.WellCode, info.RecordInfo.Name, fieldInfo.Name);
-					List<TGSColumnIndex> list = new List<TGSColumnIndex> {
+					TGSColumnIndex curveCol = MakeColIndex(info.WellCode, info.RecordInfo.Name, fieldInfo.Name);
+					List<TGSColumnIndex> cols = new List<TGSColumnIndex> {
 						timeField,
-						timeField3,
-						timeField2
+						curveCol,
+						relyCol
 					};
-					DataTable dynamicData = RTConnectHelper.Instance.GetDynamicData(info.SessionID, table, timeField, list, value, double.MaxValue);
+					DataTable dynamicData = RTConnectHelper.Instance.GetDynamicData(info.SessionID, table, timeField, cols, cursor, double.MaxValue);
 					// Needs at least two rows to interpolate. A batch with fewer rows leaves the
 					// cursor unchanged and is retried on the next pass.
 					if (dynamicData != null && dynamicData.Rows.Count >= 2 && dynamicData.Columns.Contains(timeField.Name))
@@ -263,9 +262,9 @@ namespace RTDataManager.Worker
 						FieldInfo relyInfo = info.RecordInfo.Fields.FirstOrDefault((FieldInfo d) => d.Name == fieldInfo.RelyField);
 						LogHelper.Instance.InfoFormat("准备另存实时曲线数据：{0}", sampleField);
 						double[] vals;
-						if (GetColValues(dynamicData, relyField, dictionary, out double[] vals2) && GetColValues(dynamicData, sampleField, dictionary, out vals))
+						if (GetColValues(dynamicData, relyField, colValues, out double[] relys) && GetColValues(dynamicData, sampleField, colValues, out vals))
 						{
-							ICurve iCurve = ResampleCurve(info, vals2, vals, sampleField, relyField, wellDataCurve, relyInfo, fieldInfo);
+							ICurve iCurve = ResampleCurve(info, relys, vals, sampleField, relyField, wellDataCurve, relyInfo, fieldInfo);
 							if (iCurve != null)
 							{
 								iCurve.setWellName(info.WellCode);
@@ -294,53 +293,52 @@ namespace RTDataManager.Worker
 				FieldInfo fieldInfo = info.RecordInfo[sampleField];
 				if (fieldInfo != null && fieldInfo.IsNeedReceive)
 				{
-					_ = fieldInfo.RelyField;
-					double value = 0.0;
-					if (!info.LastCursor.TryGetValue(sampleField, out value))
+					double cursor = 0.0;
+					if (!info.LastCursor.TryGetValue(sampleField, out cursor))
 					{
-						info.LastCursor.Add(sampleField, value);
+						info.LastCursor.Add(sampleField, cursor);
 					}
-					TGSColumnIndex timeField2 = MakeColIndex(info.WellCode, info.RecordInfo.Name, fieldInfo.Name);
-					List<TGSColumnIndex> list = new List<TGSColumnIndex> {
+					TGSColumnIndex curveCol = MakeColIndex(info.WellCode, info.RecordInfo.Name, fieldInfo.Name);
+					List<TGSColumnIndex> cols = new List<TGSColumnIndex> {
 						timeField,
-						timeField2
+						curveCol
 					};
-					DataTable dynamicData = RTConnectHelper.Instance.GetDynamicData(info.SessionID, table, timeField, list, value, double.MaxValue);
+					DataTable dynamicData = RTConnectHelper.Instance.GetDynamicData(info.SessionID, table, timeField, cols, cursor, double.MaxValue);
 					if (dynamicData != null && dynamicData.Rows.Count >= 2 && dynamicData.Columns.Contains(timeField.Name))
 					{
-						Dictionary<string, double[]> dictionary = new Dictionary<string, double[]>();
-						if (!GetColValues(dynamicData, timeField.Name, dictionary, out double[] vals))
+						Dictionary<string, double[]> colValues = new Dictionary<string, double[]>();
+						if (!GetColValues(dynamicData, timeField.Name, colValues, out double[] times))
 						{
 							return false;
 						}
-						// On success, value is advanced to the last time that could be mapped to a
+						// On success, cursor is advanced to the last time that could be mapped to a
 						// depth. Times past the end of the depth table are kept for the next pass.
-						if (!GetDepthByTime(info, fieldInfo, vals, ref value, out Dictionary<int, double> newDepths))
+						if (!GetDepthByTime(info, fieldInfo, times, ref cursor, out Dictionary<int, double> newDepths))
 						{
 							return false;
 						}
 						FieldInfo relyInfo = info.RecordInfo.Fields.FirstOrDefault((FieldInfo d) => d.Name == fieldInfo.RelyField);
 						LogHelper.Instance.InfoFormat("准备另存实时曲线数据：{0}", sampleField);
-						double[] array;
+						double[] vals;
 						ICurve iCurve;
-						if (GetColValues(dynamicData, sampleField, dictionary, out array))
+						if (GetColValues(dynamicData, sampleField, colValues, out vals))
 						{
-							Dictionary<double, double> dictionary2 = new Dictionary<double, double>();
+							Dictionary<double, double> depthAndCurve = new Dictionary<double, double>();
 							foreach (KeyValuePair<int, double> item in newDepths)
 							{
 								// When several times map to the same depth, only the first value
 								// is kept. Indices beyond the sample array are skipped.
-								if (!dictionary2.ContainsKey(item.Value) && item.Key < array.Length)
+								if (!depthAndCurve.ContainsKey(item.Value) && item.Key < vals.Length)
 								{
-									dictionary2.Add(item.Value, array[item.Key]);
+									depthAndCurve.Add(item.Value, vals[item.Key]);
 								}
 							}
-							iCurve = ResampleCurveByTime(info, dictionary2, sampleField, wellDataCurve, relyInfo, fieldInfo);
+							iCurve = ResampleCurveByTime(info, depthAndCurve, sampleField, wellDataCurve, relyInfo, fieldInfo);
 							if (iCurve != null)
 							{
 								iCurve.setWellName(info.WellCode);
 								info.Project.OnCurveChangedEvent(iCurve.copy());
-								info.LastCursor[sampleField] = value;
+								info.LastCursor[sampleField] = cursor;
 							}
 						}
 					}
@@ -359,49 +357,46 @@ namespace RTDataManager.Worker
 		public static bool GetDepthByTime(ResaveInfo info, FieldInfo curveInfo, double[] sourceTimeList, ref double lastCursor, out Dictionary<int, double> newDepths)
 		{
 			newDepths = new Dictionary<int, double>();
-			TGSTableIndex tGSTableIndex = RTManager.Instance.GetWellCodeTables(info.WellCode).FirstOrDefault((TGSTableIndex d) => d.TableName == info.RecordInfo.DepthTable);
-			if (tGSTableIndex == null)
+			TGSTableIndex depthTable = RTManager.Instance.GetWellCodeTables(info.WellCode).FirstOrDefault((TGSTableIndex d) => d.TableName == info.RecordInfo.DepthTable);
+			if (depthTable == null)
 			{
 				return false;
 			}
-			TGSColumnIndex dynamicField = RTManager.Instance.GetTableCols(tGSTableIndex).FirstOrDefault((TGSColumnIndex d) => d.Name == curveInfo.RelyField);
-			List<double> vals = new List<double>();
-			List<double> vals2 = new List<double>();
-			if (!RTManager.Instance.GetDynamicData(dynamicField, vals, vals2, sourceTimeList.Min(), sourceTimeList.Max()))
+			TGSColumnIndex depthCol = RTManager.Instance.GetTableCols(depthTable).FirstOrDefault((TGSColumnIndex d) => d.Name == curveInfo.RelyField);
+			List<double> times = new List<double>();
+			List<double> depths = new List<double>();
+			if (!RTManager.Instance.GetDynamicData(depthCol, times, depths, sourceTimeList.Min(), sourceTimeList.Max()))
 			{
 				return false;
 			}
-			Dictionary<int, double> dictionary = new Dictionary<int, double>();
 			for (int i = 0; i < sourceTimeList.Length; i++)
 			{
 				double time = sourceTimeList[i];
-				if (!(time < vals.Min()))
+				if (!(time < times.Min()))
 				{
-					if (vals.Any((double d) => Math.Abs(d - time) < double.Epsilon))
+					if (times.Any((double d) => Math.Abs(d - time) < double.Epsilon))
 					{
-						int index = vals.FindIndex((double d) => Math.Abs(d - time) < double.Epsilon);
-						dictionary.Add(i, vals2[index]);
+						int index = times.FindIndex((double d) => Math.Abs(d - time) < double.Epsilon);
+						newDepths.Add(i, depths[index]);
 						continue;
 					}
-					int num = vals.FindLastIndex((double d) => d < time);
-					int num2 = vals.FindIndex((double d) => d > time);
-					if (num2 < 0)
+					int before = times.FindLastIndex((double d) => d < time);
+					int after = times.FindIndex((double d) => d > time);
+					if (after < 0)
 					{
-						newDepths = dictionary;
 						if (newDepths.Any())
 						{
 							lastCursor = sourceTimeList[newDepths.Last().Key];
 						}
 						return newDepths.Any();
 					}
-					// num is the last table entry before the time and num2 the first entry after
-					// it; the value is the fraction of the way between them.
-					double num3 = (time - vals[num]) / (vals[num2] - vals[num]);
-					double value = vals2[num] + (vals2[num2] - vals2[num]) * num3;
-					dictionary.Add(i, value);
+					// before is the last table entry before the time and after the first entry after
+					// it; fraction is how far the time lies between them.
+					double fraction = (time - times[before]) / (times[after] - times[before]);
+					double depth = depths[before] + (depths[after] - depths[before]) * fraction;
+					newDepths.Add(i, depth);
 				}
 			}
-			newDepths = dictionary;
 			if (newDepths.Any())
 			{
 				lastCursor = sourceTimeList[newDepths.Last().Key];
@@ -435,11 +430,11 @@ namespace RTDataManager.Worker
 				{
 					curve.setInterval(info.RecordInfo.Resample.SampleInterval);
 				}
-				double num = relys.Max();
-				double num2 = relys.Min();
+				double maxRely = relys.Max();
+				double minRely = relys.Min();
 				// An existing curve re-reads only the rely range covered by this batch. A new
 				// curve loads the whole history.
-				allPinDatas = GetRangePinDatas(info, relyField, curveName, num2, num, relyInfo, fieldInfo);
+				allPinDatas = GetRangePinDatas(info, relyField, curveName, minRely, maxRely, relyInfo, fieldInfo);
 			}
 			else
 			{
@@ -462,34 +457,34 @@ namespace RTDataManager.Worker
 		private static ICurve ResampleCurveByTime(ResaveInfo info, Dictionary<double, double> relyAndCurve, string curveName, ICurveList curves, FieldInfo relyInfo, FieldInfo fieldInfo)
 		{
 			ICurve curve = curves.getCurve(curveName, -1);
-			List<Tuple<double, double>> list = null;
+			List<Tuple<double, double>> pins = null;
 			if (curve != null)
 			{
 				if (curve.getInterval() == 0.0)
 				{
 					curve.setInterval(info.RecordInfo.Resample.SampleInterval);
 				}
-				list = GetDtPinDatas(relyAndCurve, relyInfo, fieldInfo);
+				pins = GetDtPinDatas(relyAndCurve, relyInfo, fieldInfo);
 			}
 			else
 			{
 				curve = curves.newCurve();
 				curve.setCurveName(curveName);
 				curve.setInterval(info.RecordInfo.Resample.SampleInterval);
-				list = GetDtPinDatas(relyAndCurve, relyInfo, fieldInfo);
+				pins = GetDtPinDatas(relyAndCurve, relyInfo, fieldInfo);
 			}
-			if (list == null || list.Count < 2)
+			if (pins == null || pins.Count < 2)
 			{
 				return null;
 			}
-			double firstPin = list.First().Item1;
+			double firstPin = pins.First().Item1;
 			// If every pin lies within one sample interval of the first, the span is too short to
 			// resample and nothing is written.
-			if (list.All((Tuple<double, double> d) => Math.Abs(d.Item1 - firstPin) < info.RecordInfo.Resample.SampleInterval))
+			if (pins.All((Tuple<double, double> d) => Math.Abs(d.Item1 - firstPin) < info.RecordInfo.Resample.SampleInterval))
 			{
 				return null;
 			}
-			ResampleValues(curve, list, info.RecordInfo.Resample.OrderAsc);
+			ResampleValues(curve, pins, info.RecordInfo.Resample.OrderAsc);
 			curve.setUnit(fieldInfo.SysUnit);
 			curves.setCurveData(curve, true);
 			return curve;
@@ -498,62 +493,62 @@ namespace RTDataManager.Worker
 		private static void ResampleValues(ICurve curve, List<Tuple<double, double>> pins, bool orderASC)
 		{
 			double interval = curve.getInterval();
-			int num = ToNo(orderASC);
-			int num2 = ToNo(!orderASC);
+			int orderNo = ToNo(orderASC);
+			int reverseNo = ToNo(!orderASC);
 			double[] data = curve.getData(0u);
 			double curveBeg = curve.getStartDepth();
 			double curveEnd = curve.getStopDepth();
 			// The first pin is snapped outward onto the interval grid: down for ascending order
 			// and up for descending. The last pin is snapped the opposite way, so the grid covers
 			// every pin.
-			double num3 = CalcIntervalValue(pins.First().Item1, interval, SCOPE_CALC[ToNo(orderASC)]);
-			double d = CalcIntervalValue(pins.Last().Item1, interval, SCOPE_CALC[ToNo(!orderASC)]);
+			double gridBeg = CalcIntervalValue(pins.First().Item1, interval, SCOPE_CALC[ToNo(orderASC)]);
+			double gridEnd = CalcIntervalValue(pins.Last().Item1, interval, SCOPE_CALC[ToNo(!orderASC)]);
 			// Number of samples from the snapped first pin to the snapped last pin, counting both
 			// ends. Example: 100 to 102 at interval 0.5 gives 5.
-			int val = (int)Math.Round((d - num3) / interval) + 1;
-			int num4 = 0;
+			int count = (int)Math.Round((gridEnd - gridBeg) / interval) + 1;
+			int offset = 0;
 			if (data != null && data.Length != 0)
 			{
-				if (LESS_COMPARER[num](num3, curveBeg))
+				if (LESS_COMPARER[orderNo](gridBeg, curveBeg))
 				{
 					// When the new range starts before the stored curve, the old samples are
 					// shifted right by whole steps; the offset is in bytes, so each step is 8
 					// bytes for a double. Example: start 100, old start 102, interval 0.5 gives 4
 					// steps and a 32-byte offset.
-					int val2 = (int)Math.Round(Math.Abs(num3 - curveEnd) / interval) + 1;
-					double[] array = new double[Math.Max(val, val2)];
-					int destinationOffset = (int)Math.Round(Math.Abs((curveBeg - num3) / interval)) * 8;
-					Buffer.BlockCopy(data, 0, array, destinationOffset, Buffer.ByteLength(data));
-					data = array;
-					curveBeg = num3;
-					if (LESS_COMPARER[num2](d, curveEnd))
+					int shiftedCount = (int)Math.Round(Math.Abs(gridBeg - curveEnd) / interval) + 1;
+					double[] shifted = new double[Math.Max(count, shiftedCount)];
+					int destinationOffset = (int)Math.Round(Math.Abs((curveBeg - gridBeg) / interval)) * sizeof(double);
+					Buffer.BlockCopy(data, 0, shifted, destinationOffset, Buffer.ByteLength(data));
+					data = shifted;
+					curveBeg = gridBeg;
+					if (LESS_COMPARER[reverseNo](gridEnd, curveEnd))
 					{
-						curveEnd = d;
+						curveEnd = gridEnd;
 					}
 				}
 				else
 				{
-					num4 = (int)Math.Round(Math.Abs((num3 - curveBeg) / interval));
-					if (LESS_COMPARER[num2](d, curveEnd))
+					offset = (int)Math.Round(Math.Abs((gridBeg - curveBeg) / interval));
+					if (LESS_COMPARER[reverseNo](gridEnd, curveEnd))
 					{
-						Array.Resize(ref data, val + num4);
-						curveEnd = d;
+						Array.Resize(ref data, count + offset);
+						curveEnd = gridEnd;
 					}
 				}
 			}
 			else
 			{
-				data = new double[val];
-				curveBeg = num3;
-				curveEnd = d;
+				data = new double[count];
+				curveBeg = gridBeg;
+				curveEnd = gridEnd;
 			}
-			double sInterval = Math.Abs(interval) * ((num3 < d) ? 1 : (-1));
-			// Only the slots from num4 onward are recomputed, so samples before the new range keep
+			double sInterval = Math.Abs(interval) * ((gridBeg < gridEnd) ? 1 : (-1));
+			// Only the slots from offset onward are recomputed, so samples before the new range keep
 			// their stored values. Each slot is written by a single iteration, which lets the loop
 			// run in parallel.
-			Parallel.For(num4, val + num4, delegate(int pos)
+			Parallel.For(offset, count + offset, delegate(int pos)
 			{
-				data[pos] = CalcStubValue(pins, curveBeg + (double)pos * sInterval, orderASC);
+				data[pos] = CalcStubValue(pins, curveBeg + pos * sInterval, orderASC);
 			});
 			curve.setData(data);
 			curve.setStartDepth(curveBeg);
@@ -565,23 +560,23 @@ namespace RTDataManager.Worker
 			// Finds the first pin past the stub in sort order. A stub beyond the last pin
 			// extrapolates from the last two pins, and one before the first pin uses the first
 			// two, so there must be at least 2 pins.
-			int num = pins.FindIndex((Tuple<double, double> p) => LESS_COMPARER[ToNo(orderASC)](stub, p.Item1));
-			int index;
-			if (num == -1)
+			int next = pins.FindIndex((Tuple<double, double> p) => LESS_COMPARER[ToNo(orderASC)](stub, p.Item1));
+			int prev;
+			if (next == -1)
 			{
-				num = pins.Count - 1;
-				index = pins.Count - 2;
+				next = pins.Count - 1;
+				prev = pins.Count - 2;
 			}
-			else if (num == 0)
+			else if (next == 0)
 			{
-				index = num;
-				num++;
+				prev = next;
+				next++;
 			}
 			else
 			{
-				index = num - 1;
+				prev = next - 1;
 			}
-			return pins[index].Item2 + (pins[num].Item2 - pins[index].Item2) * (stub - pins[index].Item1) / (pins[num].Item1 - pins[index].Item1);
+			return pins[prev].Item2 + (pins[next].Item2 - pins[prev].Item2) * (stub - pins[prev].Item1) / (pins[next].Item1 - pins[prev].Item1);
 		}
 
 		private static bool GetColValues(DataTable dt, string colName, Dictionary<string, double[]> container, out double[] vals)
@@ -600,56 +595,56 @@ namespace RTDataManager.Worker
 
 		private static double[] ConvertDataTableToValues(DataTable dt, string colName)
 		{
-			double[] array = new double[dt.Rows.Count];
+			double[] values = new double[dt.Rows.Count];
 			for (int i = 0; i < dt.Rows.Count; i++)
 			{
 				if (double.TryParse(Convert.ToString(dt.Rows[i][colName]), out double result))
 				{
-					array[i] = result;
+					values[i] = result;
 				}
 				else
 				{
-					array[i] = double.NaN;
+					values[i] = double.NaN;
 				}
 			}
-			return array;
+			return values;
 		}
 
 		private static List<Tuple<double, double>> GetRangePinDatas(ResaveInfo info, string relyName, string colName, double start, double end, FieldInfo relyInfo, FieldInfo fieldInfo)
 		{
-			TGSTableIndex tGSTableIndex = MakeTableIndex(info.WellCode, info.RecordInfo.Name);
-			List<TGSColumnIndex> dynamicField = new List<TGSColumnIndex> {
-				MakeColIndex(info.WellCode, tGSTableIndex.TableName, relyName),
-				MakeColIndex(info.WellCode, tGSTableIndex.TableName, colName)
+			TGSTableIndex table = MakeTableIndex(info.WellCode, info.RecordInfo.Name);
+			List<TGSColumnIndex> cols = new List<TGSColumnIndex> {
+				MakeColIndex(info.WellCode, table.TableName, relyName),
+				MakeColIndex(info.WellCode, table.TableName, colName)
 			};
-			return GetDtPinDatas(RTConnectHelper.Instance.GetContainRangeData(info.SessionID, tGSTableIndex, dynamicField[0], info.RecordInfo.Resample.OrderAsc, dynamicField, start, end), relyName, colName, relyInfo, fieldInfo);
+			return GetDtPinDatas(RTConnectHelper.Instance.GetContainRangeData(info.SessionID, table, cols[0], info.RecordInfo.Resample.OrderAsc, cols, start, end), relyName, colName, relyInfo, fieldInfo);
 		}
 
 		private static List<Tuple<double, double>> GetAllPinDatas(ResaveInfo info, string relyName, string colName, FieldInfo relyInfo, FieldInfo fieldInfo)
 		{
-			TGSTableIndex tGSTableIndex = MakeTableIndex(info.WellCode, info.RecordInfo.Name);
-			List<TGSColumnIndex> dynamicField = new List<TGSColumnIndex> {
-				MakeColIndex(info.WellCode, tGSTableIndex.TableName, relyName),
-				MakeColIndex(info.WellCode, tGSTableIndex.TableName, colName)
+			TGSTableIndex table = MakeTableIndex(info.WellCode, info.RecordInfo.Name);
+			List<TGSColumnIndex> cols = new List<TGSColumnIndex> {
+				MakeColIndex(info.WellCode, table.TableName, relyName),
+				MakeColIndex(info.WellCode, table.TableName, colName)
 			};
-			return GetDtPinDatas(RTConnectHelper.Instance.GetDynamicData(info.SessionID, tGSTableIndex, dynamicField[0], dynamicField, double.MinValue, double.MaxValue), relyName, colName, relyInfo, fieldInfo);
+			return GetDtPinDatas(RTConnectHelper.Instance.GetDynamicData(info.SessionID, table, cols[0], cols, double.MinValue, double.MaxValue), relyName, colName, relyInfo, fieldInfo);
 		}
 
 		private static List<Tuple<double, double>> GetDtPinDatas(DataTable dt, string relyName, string colName, FieldInfo relyInfo, FieldInfo info)
 		{
-			double num = 1.0;
-			double num2 = 1.0;
+			double relyCoefficient = 1.0;
+			double coefficient = 1.0;
 			if (relyInfo != null)
 			{
-				num = relyInfo.Coefficient;
+				relyCoefficient = relyInfo.Coefficient;
 			}
 			if (info != null)
 			{
-				num2 = info.Coefficient;
+				coefficient = info.Coefficient;
 			}
 			List<Tuple<double, double>> list = new List<Tuple<double, double>>(dt.Rows.Count);
-			int num3 = 0;
-			string text = null;
+			int errorCount = 0;
+			string lastError = null;
 			for (int i = 0; i < dt.Rows.Count; i++)
 			{
 				try
@@ -666,79 +661,79 @@ namespace RTDataManager.Worker
 					}
 					else
 					{
-						result *= num2;
+						result *= coefficient;
 					}
-					double num4 = Convert.ToDouble(dt.Rows[i][relyName]);
+					double rely = Convert.ToDouble(dt.Rows[i][relyName]);
 					// The zero offset is applied only when its size is more than 0.001, and it is
 					// added before the rely coefficient scales the value.
 					if (info != null && Math.Abs(info.ZeroLength) > 0.001)
 					{
-						num4 += info.ZeroLength;
+						rely += info.ZeroLength;
 					}
-					Tuple<double, double> item = new Tuple<double, double>(num4 * num, result);
+					Tuple<double, double> pin = new Tuple<double, double>(rely * relyCoefficient, result);
 					// Consecutive pins with the same rely value are dropped, so interpolation
 					// never divides by zero between neighbours.
-					if (!list.Any() || item.Item1 != list.Last().Item1)
+					if (!list.Any() || pin.Item1 != list.Last().Item1)
 					{
-						list.Add(item);
+						list.Add(pin);
 					}
 				}
 				catch (Exception ex)
 				{
-					num3++;
-					text = ex.Message;
+					errorCount++;
+					lastError = ex.Message;
 				}
 			}
-			if (num3 > 0)
+			if (errorCount > 0)
 			{
-				LogHelper.Instance.ErrorFormat("转换原始数据失败: {0}\r\n{1}", num3, text);
+				LogHelper.Instance.ErrorFormat("转换原始数据失败: {0}\r\n{1}", errorCount, lastError);
 			}
 			return list;
 		}
 
 		private static List<Tuple<double, double>> GetDtPinDatas(Dictionary<double, double> relyAndCurve, FieldInfo relyInfo, FieldInfo info)
 		{
-			double num = 1.0;
-			double num2 = 1.0;
+			double relyCoefficient = 1.0;
+			double coefficient = 1.0;
 			if (relyInfo != null)
 			{
-				num = relyInfo.Coefficient;
+				relyCoefficient = relyInfo.Coefficient;
 			}
 			if (info != null)
 			{
-				num2 = info.Coefficient;
+				coefficient = info.Coefficient;
 			}
 			List<Tuple<double, double>> list = new List<Tuple<double, double>>(relyAndCurve.Count);
-			int num3 = 0;
-			string text = null;
+			int errorCount = 0;
+			string lastError = null;
 			foreach (KeyValuePair<double, double> item in relyAndCurve)
 			{
 				try
 				{
-					double num4 = item.Value;
-					if (num4 <= -999.0)
+					double value = item.Value;
+					if (value <= -999.0)
 					{
-						num4 = -999.25;
+						value = -999.25;
 					}
 					else
 					{
-						num4 *= num2;
+						value *= coefficient;
 					}
-					Tuple<double, double> item2 = new Tuple<double, double>(item.Key * num, num4);
-					if (!list.Any() || item2.Item1 != list.Last().Item1)
+					Tuple<double, double> pin = new Tuple<double, double>(item.Key * relyCoefficient, value);
+					if (!list.Any() || pin.Item1 != list.Last().Item1)
 					{
-						list.Add(item2);
+						list.Add(pin);
 					}
 				}
 				catch (Exception ex)
 				{
-					num3++;
-					text = ex.Message;
+					errorCount++;
+					lastError = ex.Message;
 				}
 			}
-			if (num3 > 0)
+			if (errorCount > 0)
 			{
-				LogHelper.Instance.ErrorFormat("转换原始数据失败: {0}\r\n{1}", num3, text);
+				LogHelper.Instance.ErrorFormat("转换原始数据失败: {0}\r\n{1}", errorCount, lastError);
 			}
 			return list;
 		}
