@@ -355,7 +355,7 @@ namespace RTDataManager.UI
                 // Each record is copied into a new WitsRecordInfo before it is attached to the
                 // node, so tree edits change the copy until GetTreeRecoredInfos collects the
                 // copies back.
-                var witsRecordInfo = (WitsRecordInfo) (new WitsRecordInfo(ri));
+                var witsRecordInfo = new WitsRecordInfo(ri);
                 var parent = curveTree.AppendNode(new object[] {ri.Name}, null, witsRecordInfo);
                 parent.SetValue(col_depthTable, ri.Name);
                 parent.CheckState = ri.IsNeedReceive ? CheckState.Checked : CheckState.Unchecked;
@@ -623,7 +623,7 @@ namespace RTDataManager.UI
         /// </summary>
         private static void SwapFieldNodeName(TreeListNode rNode, string newName, string oldName)
         {
-            int swicthedNodes = 0;
+            int switchedNodes = 0;
             foreach (TreeListNode node in rNode.Nodes)
             {
                 var nData = node.Tag as FieldInfo;
@@ -631,15 +631,15 @@ namespace RTDataManager.UI
                 {
                     nData.Name = newName;
                     node.SetValue(WITS_NAME, newName);
-                    swicthedNodes++;
+                    switchedNodes++;
                 }
                 else if (nData.Name == newName)
                 {
                     nData.Name = oldName;
                     node.SetValue(WITS_NAME, oldName);
-                    swicthedNodes++;
+                    switchedNodes++;
                 }
-                if (swicthedNodes == 2)
+                if (switchedNodes == 2)
                 {
                     return;
                 }
@@ -1063,7 +1063,7 @@ namespace RTDataManager.UI
                 return;
             }
             var level = node.Level;
-            if (level == 0)
+            if (level == RECORD_NODE_LEVEL)
             {
                 // On record rows only the name and depth-table cells can be edited.
                 e.Cancel = col.Name != WITS_NAME && col != col_depthTable;
@@ -1207,19 +1207,19 @@ namespace RTDataManager.UI
             {
                 if (info.IsNeedReceive)
                 {
-                    var reiveFiels = info.Fields.Where(d => d.IsNeedReceive).ToList();
-                    if (!reiveFiels.Any())
+                    var receiveFields = info.Fields.Where(d => d.IsNeedReceive).ToList();
+                    if (!receiveFields.Any())
                     {
                         XtraMessageBox.Show(string.Format("表[{0}]没有勾选任何曲线", info.Name), @"提示", MessageBoxButtons.OK);
                         return false;
                     }
-                    if (reiveFiels.All(d => d.Name != info.MainField))
+                    if (receiveFields.All(d => d.Name != info.MainField))
                     {
                         XtraMessageBox.Show(string.Format("表[{0}]没有勾选主字段[{1}]", info.Name, info.MainField), @"提示",
                             MessageBoxButtons.OK);
                         return false;
                     }
-                    if (reiveFiels.All(d => d.Name == info.MainField))
+                    if (receiveFields.All(d => d.Name == info.MainField))
                     {
                         XtraMessageBox.Show(string.Format("表[{0}]只勾选了主字段[{1}]", info.Name, info.MainField), @"提示",
                             MessageBoxButtons.OK);
@@ -1242,7 +1242,7 @@ namespace RTDataManager.UI
                     var depthTableReceiveFields =
                         depthTableInfo.Fields.Where(d => d.IsNeedReceive)
                             .ToList();
-                    foreach (var fieldInfo in reiveFiels)
+                    foreach (var fieldInfo in receiveFields)
                     {
                         // A resampled curve needs its rely field among the checked fields of the
                         // depth table, which may be a different table from this one.
