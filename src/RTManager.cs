@@ -459,7 +459,7 @@ namespace RTDataManager
             }
             // Only the first selected WITSML table is imported. This throws if no table is
             // selected.
-            var RecordInfo = info.ConnectParams.WitsmlInfo.SelectedInfos.Infos.First();
+            var recordInfo = info.ConnectParams.WitsmlInfo.SelectedInfos.Infos.First();
             // 验证实时数据接收器服务接口是否可用
             IRTDataServer frmServer = ValidateServer();
             if (frmServer == null)
@@ -468,10 +468,10 @@ namespace RTDataManager
                 return false;
             }
             var param = info.ConnectParams;
-            var pa = ConnectParams.GetConnectParams(project.getProjectPath(), info.TabConnectParamsGuid);
+            var storedParams = ConnectParams.GetConnectParams(project.getProjectPath(), info.TabConnectParamsGuid);
             // The session is opened from the stored parameters, not from info.ConnectParams. The
             // final false argument means no reload is requested.
-            string sessionID = frmServer.Connect(pa, project.getProjectPath(), false);
+            string sessionID = frmServer.Connect(storedParams, project.getProjectPath(), false);
             if (string.IsNullOrEmpty(sessionID))
             {
                 LogHelper.Instance.Error("无法连接至Witsml数据服务");
@@ -479,7 +479,7 @@ namespace RTDataManager
             }
             // The selection returned by the import replaces the parameters' selection and is
             // saved. A null result leaves the saved selection unchanged.
-            var infos = frmServer.ImportData(param, sessionID, RecordInfo, info);
+            var infos = frmServer.ImportData(param, sessionID, recordInfo, info);
             if (infos != null)
             {
                 param.WitsmlInfo.SelectedInfos = infos;
@@ -505,15 +505,15 @@ namespace RTDataManager
             // One key object is changed and reused for every field, just as in
             // UpdateWitsRecordInfo.
             SubscribeFieldKey key = new SubscribeFieldKey(param.Version, sessionID, param.WellCode);
-            key.RTTable = RecordInfo.Name;
-            foreach (var item in RecordInfo.Fields)
+            key.RTTable = recordInfo.Name;
+            foreach (var item in recordInfo.Fields)
             {
-                if (!item.IsNeedReceive || item.Name == RecordInfo.DateField || item.Name == RecordInfo.DynamicField || item.Name == RecordInfo.TimeField)
+                if (!item.IsNeedReceive || item.Name == recordInfo.DateField || item.Name == recordInfo.DynamicField || item.Name == recordInfo.TimeField)
                 {
                     continue;
                 }
                 key.RTCurve = item.Name;
-                selRTData.Invoke(key, RecordInfo, info.TabConnectParamsGuid, item);
+                selRTData.Invoke(key, recordInfo, info.TabConnectParamsGuid, item);
             }
 
             EventHelper.Instance.Invoke((int)InterActionEventID.ImportRT, info.ConnectParams.WellCode);
@@ -891,34 +891,34 @@ namespace RTDataManager
             // key will see later values unless it copies them.
             SubscribeFieldKey key = new SubscribeFieldKey(version, sessionID, wellCode);
             // 获取需要更新的井，井次，钻头等信息
-            foreach (var RecordInfo in selInfos.Infos.Where(p => p.IsNeedReceive))
+            foreach (var recordInfo in selInfos.Infos.Where(p => p.IsNeedReceive))
             {
                 // The delete callback runs for each received table before that table's fields are
                 // subscribed.
                 if (deleteRtRecord != null)
                 {
-                    deleteRtRecord(key, RecordInfo);
+                    deleteRtRecord(key, recordInfo);
                 }
                 // Fracture-data tables get one record-level key and only their first field. That
                 // field access throws if the table has no fields.
-                if (RecordInfo.DataType != RTDataType.fracData)
+                if (recordInfo.DataType != RTDataType.fracData)
                 {
-                    key.RTTable = RecordInfo.Name;
-                    foreach (var item in RecordInfo.Fields)
+                    key.RTTable = recordInfo.Name;
+                    foreach (var item in recordInfo.Fields)
                     {
                         // Date, time and depth index fields are not curves, so they are never
                         // subscribed.
-                        if (!item.IsNeedReceive || item.Name == RecordInfo.DateField || item.Name == RecordInfo.DynamicField || item.Name == RecordInfo.TimeField)
+                        if (!item.IsNeedReceive || item.Name == recordInfo.DateField || item.Name == recordInfo.DynamicField || item.Name == recordInfo.TimeField)
                         {
                             continue;
                         }
                         key.RTCurve = item.Name;
-                        selRTData(key, RecordInfo, connectParamsGuid, item);
+                        selRTData(key, recordInfo, connectParamsGuid, item);
                     }
                 }
                 else
                 {
-                    selRTData(new SubscribeRecordKey(version, sessionID, wellCode, RecordInfo.Name, RecordInfo.DataType), RecordInfo, connectParamsGuid, RecordInfo.Fields.First());
+                    selRTData(new SubscribeRecordKey(version, sessionID, wellCode, recordInfo.Name, recordInfo.DataType), recordInfo, connectParamsGuid, recordInfo.Fields.First());
                 }
             }
         }
@@ -1206,7 +1206,7 @@ namespace RTDataManager
                 UIFrame.StartProgress("提示", "正在加载之前的挂接信息");
                 AutoConnectInfo info = _autoConnectInfos[wellCode];
                 dlg.InitTemplateManager(project.GetTemplateManager());
-                dlg?.LoadData(info.ConnectParamsGuid, info.Connect, info.ConnectServer);
+                dlg.LoadData(info.ConnectParamsGuid, info.Connect, info.ConnectServer);
                 // Stop in the restored dialog ends the well's auto-connected session.
                 dlg.SessionID = _connParams.FirstOrDefault(p => p.Key != "" && p.Value.WellCode == wellCode).Key;
                 UIFrame.EndProgress("加载完成");
