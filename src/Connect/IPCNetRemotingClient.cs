@@ -153,9 +153,9 @@ namespace RTDataManager.Connect
             {
                 // Every registered channel is removed so RegistChannel can register a new one
                 // without a conflict.
-                foreach (IChannel channle in ChannelServices.RegisteredChannels)
+                foreach (IChannel channel in ChannelServices.RegisteredChannels)
                 {
-                    ChannelServices.UnregisterChannel(channle);
+                    ChannelServices.UnregisterChannel(channel);
                 }
                 StartServer();
                 RegistChannel();

@@ -30,22 +30,22 @@ namespace RTDataManager.UI
             this.ErrorType = ErrorType.Critical;
             // The first ':' after the prefix separates IP and port, so an IPv6 address will be split
             // at its first colon and fail the IP check.
-            int length = str.IndexOf(':', index);
-            if (length == -1)
+            int colon = str.IndexOf(':', index);
+            if (colon == -1)
             {
                 this.ErrorType = ErrorType.Critical;
                 this.ErrorText = "地址格式错误！";
                 return false;
             }
             IPAddress ip = null;
-            if (!IPAddress.TryParse(str.Substring(index, length - index), out ip))
+            if (!IPAddress.TryParse(str.Substring(index, colon - index), out ip))
             {
                 this.ErrorText = "IP格式错误！";
                 return false;
             }
             int port;
             // A port must be a number from 1 to 65535.
-            if (!int.TryParse(str.Substring(length + 1), out port) || port <= IPEndPoint.MinPort || port > IPEndPoint.MaxPort)
+            if (!int.TryParse(str.Substring(colon + 1), out port) || port <= IPEndPoint.MinPort || port > IPEndPoint.MaxPort)
             {
                 this.ErrorText = "端口格式错误！";
                 return false;
