@@ -55,9 +55,7 @@ namespace RTDataManager.Worker
 
         private static RTResaveConfig CreateInstance()
         {
-            RTResaveConfig instance = XmlConfigSerializer.LoadConfigFile<RTResaveConfig>(string.Format("{0}Config\\RTData\\Resave.xml", CommonPath.ModulePath()));
-
-            return instance;
+            return XmlConfigSerializer.LoadConfigFile<RTResaveConfig>(string.Format("{0}Config\\RTData\\Resave.xml", CommonPath.ModulePath()));
         }
     }
 }
