@@ -37,7 +37,7 @@ namespace RTDataManager.Worker
         {
             // Fetches from the shared cursor; a null result leaves the cursor unchanged and the
             // next pass asks again.
-            RTCurveData cd = RTConnectHelper.Instance.GetRTCurve(this.key as SubscribeFieldKey, this.cursorValue);
+            RTCurveData cd = RTConnectHelper.Instance.GetRTCurve(this.Key, this.cursorValue);
             if (cd == null)
             {
                 return false;
@@ -79,11 +79,11 @@ namespace RTDataManager.Worker
         /// <summary>
         /// 初始化同步接收器
         /// </summary>
-        /// <param name="a">订阅接收完成之后的事件</param>
+        /// <param name="action">订阅接收完成之后的事件</param>
         /// <param name="parent">调用者</param>
-        internal SubSyncRTCurveWorker(Action<SubscribeFieldKey, RTCurveData> a, SubscribeWorker parent)
+        internal SubSyncRTCurveWorker(Action<SubscribeFieldKey, RTCurveData> action, SubscribeWorker parent)
         {
-            this.invoker = a;
+            this.invoker = action;
             this.parent = parent as SubscribeRTCurveWorker;
         }
 

@@ -76,18 +76,18 @@ namespace RTDataManager.Worker
         /// <summary>
         /// Name of the depth column used for trimming; WITS0 records use "DMEA".
         /// </summary>
-        private string WILD_KEY = "md";
+        private string depthColumn = "md";
         
         /// <summary>
         /// 初始化同步接收器
         /// </summary>
-        /// <param name="a">订阅接收完成之后的事件</param>
+        /// <param name="action">订阅接收完成之后的事件</param>
         /// <param name="parent">调用者</param>
-        internal SubSyncRTWildWorker(Action<SubscribeRecordKey, DataTable> a, SubscribeWorker parent)
+        internal SubSyncRTWildWorker(Action<SubscribeRecordKey, DataTable> action, SubscribeWorker parent)
         {
-            this.invoker = a;
+            this.invoker = action;
             this.parent = parent as SubscribeRTWildWorker;
-            WILD_KEY = this.parent.key.Version == WitsVersion.WITS0 ? "DMEA" : "md";
+            depthColumn = this.parent.key.Version == WitsVersion.WITS0 ? "DMEA" : "md";
         }
 
         internal void Start()
@@ -222,7 +222,7 @@ namespace RTDataManager.Worker
                 double depth;
                 // Rows whose depth is missing or does not parse are dropped along with those above
                 // the cursor.
-                if (double.TryParse(System.Convert.ToString(row[WILD_KEY]), out depth) && depth >= cursorValue)
+                if (double.TryParse(System.Convert.ToString(row[depthColumn]), out depth) && depth >= cursorValue)
                 {
                     d.Item1.ImportRow(row);
                 }
@@ -237,7 +237,7 @@ namespace RTDataManager.Worker
         private void ReceiveData(Tuple<DataTable, double> data)
         {
             // Packets without the depth column are ignored, since they could not be trimmed.
-            if (data.Item2 < this.cursorValue || data.Item1 == null || !data.Item1.Columns.Contains(WILD_KEY))
+            if (data.Item2 < this.cursorValue || data.Item1 == null || !data.Item1.Columns.Contains(depthColumn))
             {
                 return;
             }
