@@ -501,8 +501,8 @@ namespace RTDataManager.Worker
 			// The first pin is snapped outward onto the interval grid: down for ascending order
 			// and up for descending. The last pin is snapped the opposite way, so the grid covers
 			// every pin.
-			double gridBeg = CalcIntervalValue(pins.First().Item1, interval, SCOPE_CALC[ToNo(orderASC)]);
-			double gridEnd = CalcIntervalValue(pins.Last().Item1, interval, SCOPE_CALC[ToNo(!orderASC)]);
+			double gridBeg = CalcIntervalValue(pins.First().Item1, interval, SCOPE_CALC[orderNo]);
+			double gridEnd = CalcIntervalValue(pins.Last().Item1, interval, SCOPE_CALC[reverseNo]);
 			// Number of samples from the snapped first pin to the snapped last pin, counting both
 			// ends. Example: 100 to 102 at interval 0.5 gives 5.
 			int count = (int)Math.Round((gridEnd - gridBeg) / interval) + 1;
