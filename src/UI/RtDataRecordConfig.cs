@@ -142,8 +142,8 @@ namespace RTDataManager.UI
     }
 
     /// <summary>
-    /// Each property is written as an XML attribute of a Record element; the password only
-    /// protected for the current user.
+    /// Each property is written as an XML attribute of a Record element; the password is stored
+    /// encrypted for the current user.
     /// </summary>
     public class RtDataRecord
     {
